@@ -1,0 +1,276 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Lanlavel.Core;
+using Lanlavel.DataComponent.Components;
+using Lanlavel.DataComponent.Data;
+
+namespace Lanlavel.Management
+{
+    public static class ParticleSystemCreator
+    {
+        public static ParticleSystem GetNewParticleSystem(ParticleSystemType particleSystemType)
+        {
+            ParticleSystem returnParticleSystem;
+            switch (particleSystemType)
+            {
+                case ParticleSystemType.Rocket:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            false, //stretch till end
+                            true, //looped
+                            new Vector2(.5f), //Min size
+                            new Vector2(.5f), //Max size
+                            1, //min Lifespan
+                            1.5f, //max lifespan
+                            1, //min spawn
+                            1, //max spawn
+                            Vector2.Zero, //Min velocity
+                            Vector2.Zero, //Max velocity
+                            Vector2.Zero, //Min rotation
+                            new Vector2(1f),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Point, GraphicsManager.GetTextureSpecs(TextureType.Point))
+                            }), //texture
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              new Color(255, 255, 255, 255),
+                                                              new Color(0, 0, 0, 0)
+                                                          },
+                            new List<float> // point de passage color
+                                                          {
+                                                              1,
+                                                              5,
+                                                          },
+                            null),
+                            Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.ExplosionLowDensity:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            true,
+                            false,
+                            new Vector2(.15f, .15f),
+                            new Vector2(.25f, .25f),
+                            .8f,
+                            1.5f,
+                            10,
+                            15,
+                            Vector2.Zero,
+                            new Vector2(.5f, .5f),
+                            Vector2.Zero,
+                            new Vector2(10, 10),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Bullet10Px, GraphicsManager.GetTextureSpecs(TextureType.Bullet10Px))
+                            }),
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              Color.White,
+                                                              new Color(0, 0, 0, 0)
+                                                          },
+                            new List<float>
+                                                          {
+                                                              1f,
+                                                              2f
+                                                          },
+                            new List<float>
+                                                          {
+                                                              0,
+                                                              -MathHelper.TwoPi
+                                                          }),
+                            Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.ExplosionHighDensity:
+                    returnParticleSystem =
+                        new ParticleSystem(
+                            new ParticleEmitter(
+                                true,
+                                false,
+                                new Vector2(.15f, .15f),
+                                new Vector2(.25f, .25f),
+                                .8f,
+                                1.5f,
+                                1,
+                                1,
+                                Vector2.Zero,
+                                new Vector2(.5f, .5f),
+                                Vector2.Zero,
+                                new Vector2(10, 10),
+                                new List<Sprite>
+                            {
+                                new Sprite(TextureType.Bullet10Px, GraphicsManager.GetTextureSpecs(TextureType.Bullet10Px))
+                            }),
+                            new ParticleAnimator(new List<Color>
+                                                          {
+                                                              Color.White,
+                                                              new Color(0, 0, 0, 0)
+                                                          },
+                                new List<float>
+                                                          {
+                                                              1f,
+                                                              2f
+                                                          },
+                                new List<float>
+                                                          {
+                                                              0,
+                                                              -MathHelper.TwoPi
+                                                          }),
+                                Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.Rain:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            false,
+                            false,
+                            Vector2.One,
+                            Vector2.One,
+                            .3f,
+                            .5f,
+                            20,
+                            20,
+                            new Vector2(0, 15),
+                            Vector2.Zero,
+                            new Vector2(0, 1),
+                            new Vector2(140, 0),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Rain, GraphicsManager.GetTextureSpecs(TextureType.Rain))
+                            }),
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              new Color(200, 200, 200, 200),
+                                                              new Color(0, 0, 0, 0),
+                                                          },
+                            null,
+                            null),
+                            Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.SuperRain:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            true,
+                            false,
+                            Vector2.One,
+                            Vector2.One,
+                            .3f,
+                            .5f,
+                            300,
+                            300,
+                            new Vector2(0, 15),
+                            Vector2.Zero,
+                            new Vector2(0, 1),
+                            new Vector2(1280, 200),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Rain, GraphicsManager.GetTextureSpecs(TextureType.Rain))
+                            }),
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              new Color(200, 200, 200, 200),
+                                                              new Color(0, 0, 0, 0),
+                                                          },
+                            null,
+                            null),
+                            Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.SnowSuperLow:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            true,
+                            false,
+                            new Vector2(.03f),
+                            new Vector2(.03f),
+                            .8f,
+                            1,
+                            50,
+                            50,
+                            new Vector2(0, -.5f),
+                            Vector2.Zero,
+                            Vector2.Zero,
+                            new Vector2(15, 15),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Bullet, GraphicsManager.GetTextureSpecs(TextureType.Bullet))
+                            }),
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              Color.White,
+                                                              new Color(0, 0, 0, 0)
+                                                          },
+                            null,
+                            null),
+                            Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.SnowSuperHigh:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            false,
+                            true,
+                            new Vector2(.05f),
+                            new Vector2(.05f),
+                            1,
+                            1.5f,
+                            50,
+                            50,
+                            new Vector2(0, 4),
+                            new Vector2(2, 0),
+                            new Vector2(0, 2),
+                            new Vector2(30, 30),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Bullet, GraphicsManager.GetTextureSpecs(TextureType.Bullet))
+                            }),
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              Color.LightSkyBlue,
+                                                              new Color(0, 0, 0, 0)
+                                                          },
+                            null,
+                            null),
+                            Vector2.Zero);
+                    break;
+
+                case ParticleSystemType.HealthSparkle:
+                    returnParticleSystem = new ParticleSystem(
+                        new ParticleEmitter(
+                            true,
+                            false,
+                            new Vector2(.03f),
+                            new Vector2(.05f),
+                            .8f,
+                            1.2f,
+                            10,
+                            15,
+                            new Vector2(0, .6f),
+                            new Vector2(.3f, 0),
+                            new Vector2(0, 1),
+                            new Vector2(10, 10),
+                            new List<Sprite>
+                            {
+                                new Sprite(TextureType.Bullet, GraphicsManager.GetTextureSpecs(TextureType.Bullet))
+                            }),
+                        new ParticleAnimator(new List<Color>
+                                                          {
+                                                              new Color(0, 255, 127, 255),
+                                                              new Color(0, 0, 0, 0)
+                                                          },
+                            null,
+                            null),
+                            new Vector2(0, 0));
+                    break;
+
+                default:
+                    returnParticleSystem = null;
+                    break;
+            }
+            return returnParticleSystem;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Lanlavel.Core;
+
+namespace Lanlavel.Management
+{
+    public static class GameStateManager
+    {
+        #region Properties
+
+        public static GameState GameState { get; set; }
+        #endregion
+
+        #region Constructors
+
+        static GameStateManager()
+        {
+            GameState = GameState.Start;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lanlavel.Core
+{
+    public enum GameState
+    {
+        MainMenu,
+        Game,
+        Pause,
+        Exit,
+        Test,
+        NewGame
+    }
+}

@@ -1,0 +1,34 @@
+namespace Lanlavel.Core {
+    public enum LanguageKey
+    {
+        Lanlavel,
+        Play,
+        Directions,
+        Options,
+        Credits,
+        Exit,
+        MusicVolume,
+        SoundEffectVolume,
+        Language,
+        Back,
+        High,
+        Medium,
+        Low,
+        Off,
+        Paused,
+        Continue,
+        MainMenu,
+        English,
+        French,
+        Spanish,
+        ThanksForPlaying,
+        CollectingClouds,
+        ClickToRain,
+        RainingRemovesClouds,
+        MoreCloudsMoreRain,
+        CollectingRain,
+        ClickToLightning,
+        LightningGivesRain,
+        LightningRecharges
+    }
+}

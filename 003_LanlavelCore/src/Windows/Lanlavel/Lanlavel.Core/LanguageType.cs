@@ -1,0 +1,8 @@
+namespace Lanlavel.Core {
+    public enum LanguageType
+    {
+        English,
+        French,
+        Spanish
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanlavel.Core
+{
+    public enum PixelShaderEffectType
+    {
+        BlackAndWhite,
+        Light,
+        Darkness
+    }
+}

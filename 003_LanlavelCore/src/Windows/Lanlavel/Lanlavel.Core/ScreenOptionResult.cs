@@ -1,0 +1,19 @@
+namespace Lanlavel.Core
+{
+    public enum ScreenOptionResult
+    {
+        Exit,
+        MainMenu,
+        Options,
+        Directions,
+        Credits,
+        Pause,
+        Game,
+        MusicVolumeChange,
+        SoundEffectVolumeChange,
+        LanguageChange,
+        Back,
+        None,
+        NewGame
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanlavel.Core
+{
+    public enum SoundEffectType
+    {
+        Pop,
+        Rain,
+        Thunder
+    }
+}

@@ -1,0 +1,33 @@
+namespace Lanlavel.Core
+{
+    public enum TextureType
+    {
+        Empty,
+        Logo,
+        PauseBackground,
+        HillSceneForeground1,
+        HillSceneForeground2,
+        HillSceneBackground,
+        HillSceneMidBackground,
+        HillSceneMidground,
+        Fade,
+        Fade2, 
+        Glow,
+        PuffyCloud, 
+        Swirl,
+        RainParticle,
+        RainDrop,
+        Flower,
+        Flower2,
+        MainScreen,
+        Fox,
+        Bear, 
+        Tree,
+        Leaves, 
+        Bush, 
+        Bush2,
+        Credits,
+        Rose, 
+        Light
+    }
+}

@@ -1,0 +1,10 @@
+namespace Lanlavel.Core
+{
+    public enum VideoType
+    {
+        CollectCloud,
+        Rain,
+        CollectRain,
+        Lightning
+    }
+}

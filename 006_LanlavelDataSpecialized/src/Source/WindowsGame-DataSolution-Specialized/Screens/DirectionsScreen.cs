@@ -1,0 +1,129 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Media;
+using Lanlavel.Core;
+using Lanlavel.Data;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Lanlavel.DataSpecialized.Screens
+{
+    public class DirectionsScreen : Screen
+    {
+        private readonly Video cloudCollectVideo;
+        private readonly Video rainVideo;
+        private readonly Video collectRainVideo;
+        private readonly Video lightningVideo;
+
+        private readonly List<VideoPlayer> videoPlayers;
+        private readonly List<Vector2> videoPositions;
+
+        public DirectionsScreen(Sprite backgroundSprite, Vector2 position, ScreenTextManager screenText,
+            Video video1, Video video2, Video video3, Video video4)
+            : base(backgroundSprite, position)
+        {
+            TextFields = new()
+            {
+                new(FontType.Default, screenText.GetText(LanguageKey.DirectionsTitle), new(640, 40), Color.White, false),
+                new(FontType.Small, screenText.GetText(LanguageKey.CloudLabel), new(180, 235), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.RainLabel), new(674, 235), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line1RainLabel), new(674, 260), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line2RainLabel), new(674, 285), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.CloudRainLabel), new(180, 535), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.LightningLabel), new(674, 535), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line1CloudRainLabel), new(674, 560), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line2CloudRainLabel), new(674, 585), Color.White),
+                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(150, 655), Color.White, true)
+            };
+
+            TextFields[9].IsSelected = true;
+
+            cloudCollectVideo = video1;
+            rainVideo = video2;
+            collectRainVideo = video3;
+            lightningVideo = video4;
+
+            videoPlayers = new()
+            {
+                new() { IsLooped = true },
+                new() { IsLooped = true },
+                new() { IsLooped = true },
+                new() { IsLooped = true }
+            };
+
+            videoPositions = new()
+            {
+                new(180, 80),
+                new(674, 80),
+                new(180, 380),
+                new(674, 380)
+            };
+
+            videoPlayers[0].Play(cloudCollectVideo);
+            videoPlayers[1].Play(rainVideo);
+            videoPlayers[2].Play(collectRainVideo);
+            videoPlayers[3].Play(lightningVideo);
+
+            videoPlayers[0].Pause();
+            videoPlayers[1].Pause();
+            videoPlayers[2].Pause();
+            videoPlayers[3].Pause();
+        }
+
+        public void StopVideos()
+        {
+            videoPlayers[0].Pause();
+            videoPlayers[1].Pause();
+            videoPlayers[2].Pause();
+            videoPlayers[3].Pause();
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            if (videoPlayers[0].State is MediaState.Paused)
+            {
+                videoPlayers[0].Resume();
+                videoPlayers[1].Resume();
+                videoPlayers[2].Resume();
+                videoPlayers[3].Resume();
+            }
+
+            foreach (var selectedText in TextFields.Where(t => t.IsSelected))
+            {
+                var scale = (float)Math.Sin(gameTime.TotalGameTime.TotalMilliseconds / 2000f * MathHelper.TwoPi) * 0.075f + 1f;
+                selectedText.Scale = new(scale, scale);
+            }
+        }
+
+        public override ScreenOptionResult GetScreenOptionResult()
+        {
+            return TextFields[9].IsSelected ? ScreenOptionResult.Back : ScreenOptionResult.None;
+        }
+
+        public List<VideoTexture> GetVideoInfo()
+        {
+            return videoPlayers.Select(videoPlayer => new VideoTexture(videoPlayer.GetTexture(), videoPositions[videoPlayers.IndexOf(videoPlayer)])).ToList();
+        }
+
+        public override void ReloadText(ScreenTextManager screenText)
+        {
+            TextFields.Clear();
+            TextFields = new()
+            {
+                new(FontType.Default, screenText.GetText(LanguageKey.DirectionsTitle), new(640, 40), Color.White, false),
+                new(FontType.Small, screenText.GetText(LanguageKey.CloudLabel), new(150, 295), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.RainLabel), new(704, 295), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line1RainLabel), new(704, 320), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line2RainLabel), new(704, 345), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.CloudRainLabel), new(150, 615), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.LightningLabel), new(704, 615), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line1CloudRainLabel), new(704, 640), Color.White),
+                new(FontType.Small, screenText.GetText(LanguageKey.Line2CloudRainLabel), new(704, 665), Color.White),
+                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(100, 675), Color.White, true)
+            };
+
+            TextFields[9].IsSelected = true;
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using Microsoft.Xna.Framework;
+using Lanlavel.Core;
+using Lanlavel.Data;
+using Lanlavel.DataComponent;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Lanlavel.DataSpecialized.Screens
+{
+    public class OptionScreen : Screen
+    {
+        private List<string> volumeOptions;
+        private List<string> languageOptions;
+
+        private int currentSoundEffectSelectionIndex;
+        private int currentMusicSelectionIndex;
+
+        public OptionScreen(Sprite backgroundSprite, Vector2 position, ScreenTextManager screenText)
+            : base(backgroundSprite, position)
+        {
+            currentMusicSelectionIndex = 0;
+            currentSoundEffectSelectionIndex = 0;
+
+            volumeOptions = new()
+            {
+                screenText.GetText(LanguageKey.OptionsVolume0),
+                screenText.GetText(LanguageKey.OptionsVolume1),
+                screenText.GetText(LanguageKey.OptionsVolume2),
+                screenText.GetText(LanguageKey.OptionsVolume3)
+            };
+
+            TextFields = new()
+            {
+                new(FontType.DefaultLarge, screenText.GetText(LanguageKey.OptionsTitle), new(640, 100), Color.White, false),
+                new(FontType.DefaultMedium, screenText.GetText(LanguageKey.OptionsLabel), new(640, 250), Color.White, false),
+                new(FontType.Default, screenText.GetText(LanguageKey.OptionsMusicVolumeLabel) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
+                new(FontType.Default, screenText.GetText(LanguageKey.OptionsEffectVolumeLabel) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
+                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(640, 550), Color.White, true)
+            };
+
+            TextFields[2].IsSelected = true;
+        }
+
+        public override List<DrawInfo> GetDrawInfo()
+        {
+            var drawnsObjects = new List<DrawInfo>()
+            {
+                new(Sprite, Position)
+            };
+
+            foreach (var drawComponent in Components.Where(c => c is DrawComponent).Select(c => c as DrawComponent))
+            {
+                drawnsObjects.AddRange(drawComponent.GetDrawInfo());
+            }
+
+            return drawnsObjects;
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            foreach (var selectedText in TextFields.Where(t => t.IsSelected))
+            {
+                var scale = (float)Math.Sin(gameTime.TotalGameTime.TotalMilliseconds / 2000f * MathHelper.TwoPi) * 0.075f + 1f;
+                selectedText.Scale = new(scale, scale);
+            }
+
+            foreach (var component in Components)
+            {
+                component.Update(gameTime, new(640, 100));
+            }
+        }
+
+        public override ScreenOptionResult GetScreenOptionResult()
+        {
+            if (TextFields[2].IsSelected)
+            {
+                currentMusicSelectionIndex++;
+
+                if (currentMusicSelectionIndex >= volumeOptions.Count)
+                {
+                    currentMusicSelectionIndex = 0;
+                }
+
+                StringBuilder sb = new("Music Volume: ");
+                sb.Append(volumeOptions[currentMusicSelectionIndex]);
+                TextFields[2].Text = sb;
+
+                return ScreenOptionResult.ChangedMusicVolume;
+            }
+
+            if (TextFields[3].IsSelected)
+            {
+                currentSoundEffectSelectionIndex++;
+
+                if (currentSoundEffectSelectionIndex >= volumeOptions.Count)
+                {
+                    currentSoundEffectSelectionIndex = 0;
+                }
+
+                StringBuilder sb = new("Sound Effect Volume: ");
+                sb.Append(volumeOptions[currentSoundEffectSelectionIndex]);
+                TextFields[3].Text = sb;
+
+                return ScreenOptionResult.ChangedSoundEffectVolume;
+            }
+
+            if (TextFields[4].IsSelected)
+            {
+                return ScreenOptionResult.Back;
+            }
+
+            return ScreenOptionResult.None;
+        }
+
+        public override void ReloadText(ScreenTextManager screenText)
+        {
+            volumeOptions.Clear();
+            languageOptions?.Clear();
+            TextFields.Clear();
+
+            volumeOptions = new()
+            {
+                screenText.GetText(LanguageKey.OptionsVolume0),
+                screenText.GetText(LanguageKey.OptionsVolume1),
+                screenText.GetText(LanguageKey.OptionsVolume2),
+                screenText.GetText(LanguageKey.OptionsVolume3)
+            };
+
+            languageOptions = new()
+            {
+                screenText.GetText(LanguageKey.OptionsEnglish),
+                screenText.GetText(LanguageKey.OptionsSpanish),
+                screenText.GetText(LanguageKey.OptionsDutch)
+            };
+
+            TextFields = new()
+            {
+                new(FontType.DefaultLarge, screenText.GetText(LanguageKey.OptionsTitle), new(640, 100), Color.White, false),
+                new(FontType.DefaultMedium, screenText.GetText(LanguageKey.OptionsLabel), new(640, 250), Color.White, false),
+                new(FontType.Default, screenText.GetText(LanguageKey.OptionsMusicVolumeLabel) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
+                new(FontType.Default, screenText.GetText(LanguageKey.OptionsEffectVolumeLabel) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
+                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(640, 550), Color.White, true)
+            };
+
+            TextFields[4].IsSelected = true;
+        }
+    }
+}
