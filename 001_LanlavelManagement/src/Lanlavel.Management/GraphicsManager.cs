@@ -98,7 +98,7 @@ namespace Lanlavel.Management
                     new TextureData(contentManager.Load<Texture2D>("Sprites/Fade2"), 1280, 720, 1280, 720)
                 },
                 {
-                    TextureType.Cloud,
+                    TextureType.PuffyCloud,
                     new TextureData(contentManager.Load<Texture2D>("Sprites/Cloud"), 150, 79, 150, 79)
                 },
                 {

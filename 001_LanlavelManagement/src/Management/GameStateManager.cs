@@ -13,7 +13,7 @@ namespace Lanlavel.Management
 
         static GameStateManager()
         {
-            GameState = GameState.Start;
+            GameState = GameState.MainMenu;
         }
         #endregion
     }

@@ -57,38 +57,38 @@ namespace Lanlavel.Management
         {
             Screens = new List<Screen>();
 
-            Screens.Add(new FadeScreen(new Sprite(TextureType.Transparent, GraphicsManager.GetTextureSpecs(TextureType.Transparent)), Vector2.Zero, screenTextManager));
-            Screens.Add(new MainScreen(new Sprite(TextureType.MenuSky, GraphicsManager.GetTextureSpecs(TextureType.MenuSky)), Vector2.Zero, screenTextManager));
-            Screens.Add(new OptionScreen(new Sprite(TextureType.MenuSky, GraphicsManager.GetTextureSpecs(TextureType.MenuSky)), Vector2.Zero, screenTextManager));
+            Screens.Add(new FadeScreen(new Sprite(TextureType.Logo, GraphicsManager.GetTextureSpecs(TextureType.Logo)), Vector2.Zero, screenTextManager));
+            Screens.Add(new MainScreen(new Sprite(TextureType.MainScreen, GraphicsManager.GetTextureSpecs(TextureType.MainScreen)), Vector2.Zero, screenTextManager));
+            Screens.Add(new OptionScreen(new Sprite(TextureType.MainScreen, GraphicsManager.GetTextureSpecs(TextureType.MainScreen)), Vector2.Zero, screenTextManager));
             Screens.Add(new GameScreen
             (
-                new Sprite(TextureType.CityBG, GraphicsManager.GetTextureSpecs(TextureType.CityBG)),
-                new Sprite(TextureType.CityBG, GraphicsManager.GetTextureSpecs(TextureType.CityBG)),
-                new Sprite(TextureType.Building03, GraphicsManager.GetTextureSpecs(TextureType.Building03)),
-                new Sprite(TextureType.Building02, GraphicsManager.GetTextureSpecs(TextureType.Building02)),
-                new Sprite(TextureType.BuildingPlatform, GraphicsManager.GetTextureSpecs(TextureType.BuildingPlatform)),
-                new Sprite(TextureType.Building01, GraphicsManager.GetTextureSpecs(TextureType.Building01)),
+                new Sprite(TextureType.HillSceneBackground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneBackground)),
+                new Sprite(TextureType.HillSceneBackground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneBackground)),
+                new Sprite(TextureType.HillSceneForeground1, GraphicsManager.GetTextureSpecs(TextureType.HillSceneForeground1)),
+                new Sprite(TextureType.HillSceneForeground2, GraphicsManager.GetTextureSpecs(TextureType.HillSceneForeground2)),
+                new Sprite(TextureType.HillSceneMidground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneMidground)),
+                new Sprite(TextureType.HillSceneMidBackground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneMidBackground)),
                 Vector2.Zero
             ));
-            Screens.Add(new PauseScreen(new Sprite(TextureType.MenuSky, GraphicsManager.GetTextureSpecs(TextureType.MenuSky)), Vector2.Zero, screenTextManager));
+            Screens.Add(new PauseScreen(new Sprite(TextureType.MainScreen, GraphicsManager.GetTextureSpecs(TextureType.MainScreen)), Vector2.Zero, screenTextManager));
             Screens.Add(new CreditsScreen
             (
-                new Sprite(TextureType.PlaceHolderBg, GraphicsManager.GetTextureSpecs(TextureType.PlaceHolderBg)),
+                new Sprite(TextureType.Credits, GraphicsManager.GetTextureSpecs(TextureType.Credits)),
                    Vector2.Zero,
                    screenTextManager,
-                   new Sprite(TextureType.CreditsCityBG, GraphicsManager.GetTextureSpecs(TextureType.CreditsCityBG)),
-                   new Sprite(TextureType.CityBGFloor, GraphicsManager.GetTextureSpecs(TextureType.CityBGFloor))
+                   new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)),
+                   new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear))
 ));
-            Screens.Add(new DirectionsScreen(new Sprite(TextureType.Window, GraphicsManager.GetTextureSpecs(TextureType.Window)),
+            Screens.Add(new DirectionsScreen(new Sprite(TextureType.Fade, GraphicsManager.GetTextureSpecs(TextureType.Fade)),
                 Vector2.Zero,
                 screenTextManager,
-                GraphicsManager.GetVideo(VideoType.Ralph),
-                GraphicsManager.GetVideo(VideoType.Board),
-                GraphicsManager.GetVideo(VideoType.Drool),
-                GraphicsManager.GetVideo(VideoType.Spit)));
+                GraphicsManager.GetVideo(VideoType.CollectCloud),
+                GraphicsManager.GetVideo(VideoType.Rain),
+                GraphicsManager.GetVideo(VideoType.CollectRain),
+                GraphicsManager.GetVideo(VideoType.Lightning)));
             for (var i = 0; i < Screens.Count; i++)
             {
-                var particleSystem = ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.RainWall);
+                var particleSystem = ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.ScreenRain);
                 particleSystem.Position = new Vector2(640, 0);
 
                 if (i != 1 && i != 2 && i!= 4)
@@ -96,7 +96,7 @@ namespace Lanlavel.Management
 
                 Screens[i].AddComponent(particleSystem);
             }
-            fade = new FadeScreen(new Sprite(TextureType.Window, GraphicsManager.GetTextureSpecs(TextureType.Window)), Vector2.Zero, screenTextManager) { Sprite = { Color = new Color(0, 0, 0, 0) } };
+            fade = new FadeScreen(new Sprite(TextureType.Fade, GraphicsManager.GetTextureSpecs(TextureType.Fade)), Vector2.Zero, screenTextManager) { Sprite = { Color = new Color(0, 0, 0, 0) } };
         }
 
         public void NextInMenu(bool isDown)
@@ -153,21 +153,21 @@ namespace Lanlavel.Management
                 NextInMenu(false);
             }
 
-            if (controller.Buttons.A == ButtonState.Pressed && !isSelectSwitch && GameStateManager.GameState != GameState.Play)
+            if (controller.Buttons.A == ButtonState.Pressed && !isSelectSwitch && GameStateManager.GameState != GameState.Game)
             {
                 isSelectSwitch = true;
             }
-            else if (controller.Buttons.A == ButtonState.Released && isSelectSwitch && GameStateManager.GameState != GameState.Play)
+            else if (controller.Buttons.A == ButtonState.Released && isSelectSwitch && GameStateManager.GameState != GameState.Game)
             {
                 isSelectSwitch = false;
                 SelectScreenOption();
             }
 
-            if ((controller.Buttons.B == ButtonState.Pressed || controller.Buttons.Start == ButtonState.Pressed || controller.Buttons.Back == ButtonState.Pressed) && !isPauseSwitch && GameStateManager.GameState == GameState.Play)
+            if ((controller.Buttons.B == ButtonState.Pressed || controller.Buttons.Start == ButtonState.Pressed || controller.Buttons.Back == ButtonState.Pressed) && !isPauseSwitch && GameStateManager.GameState == GameState.Game)
             {
                 isPauseSwitch = true;
             }
-            else if (controller.Buttons.B == ButtonState.Released && controller.Buttons.Start == ButtonState.Released && controller.Buttons.Back == ButtonState.Released && isPauseSwitch && GameStateManager.GameState == GameState.Play)
+            else if (controller.Buttons.B == ButtonState.Released && controller.Buttons.Start == ButtonState.Released && controller.Buttons.Back == ButtonState.Released && isPauseSwitch && GameStateManager.GameState == GameState.Game)
             {
                 isPauseSwitch = false;
                 SelectScreenOption();
@@ -241,9 +241,9 @@ namespace Lanlavel.Management
                 isFadingOut = false;
                 isFadingIn = false;
 
-                if (fade.Sprite.TextureType == TextureType.Window)
+                if (fade.Sprite.TextureType == TextureType.Fade)
                 {
-                    fade.Sprite = new Sprite(TextureType.BlackBg, GraphicsManager.GetTextureSpecs(TextureType.BlackBg)) { Color = new Color(0, 0, 0, 0) };
+                    fade.Sprite = new Sprite(TextureType.Fade2, GraphicsManager.GetTextureSpecs(TextureType.Fade2)) { Color = new Color(0, 0, 0, 0) };
                 }
             }
         }
@@ -266,13 +266,13 @@ namespace Lanlavel.Management
 
                 if (screen is GameScreen)
                 {
-                    AudioManager.SetBackgroundMusic(SongType.Rising);
-                    GraphicsManager.ActivateEffect(PixelShaderEffectType.Sepia);
+                    AudioManager.SetBackgroundMusic(SongType.BackgroundMusic);
+                    GraphicsManager.ActivateEffect(PixelShaderEffectType.Light);
                     GraphicsManager.ActivateEffect(PixelShaderEffectType.Darkness);
                 }
                 if (screen is CreditsScreen)
                 {
-                    AudioManager.SetBackgroundMusic(SongType.Rising);
+                    AudioManager.SetBackgroundMusic(SongType.BackgroundMusic);
                 }
                 if (!(screen is GameScreen))
                 {
@@ -296,35 +296,35 @@ namespace Lanlavel.Management
             var result = Screens[currentScreen].GetScreenOptionResult();
             switch (result)
             {
-                case ScreenOptionResult.Start:
+                case ScreenOptionResult.NewGame:
                     ScreenScrollerPosition = Vector2.Zero;
                     LastMovementAmount = Vector2.Zero;
                     SpawnOffset = Vector2.Zero;
                     Screens[3] = new GameScreen
                    (
-                       new Sprite(TextureType.CityBG, GraphicsManager.GetTextureSpecs(TextureType.CityBG)),
-                       new Sprite(TextureType.CityBG, GraphicsManager.GetTextureSpecs(TextureType.CityBG)),
-                       new Sprite(TextureType.Building03, GraphicsManager.GetTextureSpecs(TextureType.Building03)),
-                       new Sprite(TextureType.Building02, GraphicsManager.GetTextureSpecs(TextureType.Building02)),
-                       new Sprite(TextureType.BuildingPlatform, GraphicsManager.GetTextureSpecs(TextureType.BuildingPlatform)),
-                       new Sprite(TextureType.Building01, GraphicsManager.GetTextureSpecs(TextureType.Building01)),
+                       new Sprite(TextureType.HillSceneBackground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneBackground)),
+                       new Sprite(TextureType.HillSceneBackground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneBackground)),
+                       new Sprite(TextureType.HillSceneForeground1, GraphicsManager.GetTextureSpecs(TextureType.HillSceneForeground1)),
+                       new Sprite(TextureType.HillSceneForeground2, GraphicsManager.GetTextureSpecs(TextureType.HillSceneForeground2)),
+                       new Sprite(TextureType.HillSceneMidground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneMidground)),
+                       new Sprite(TextureType.HillSceneMidBackground, GraphicsManager.GetTextureSpecs(TextureType.HillSceneMidBackground)),
                        Vector2.Zero
                    );
                     GameStateManager.GameState = GameState.NewGame;
                     ChangeToMenuType(typeof(GameScreen));
                     break;
 
-                case ScreenOptionResult.Play:
-                    GameStateManager.GameState = GameState.Play;
+                case ScreenOptionResult.Game:
+                    GameStateManager.GameState = GameState.Game;
                     ChangeToMenuType(typeof(GameScreen));
                     break;
 
-                case ScreenOptionResult.Back:
-                    GameStateManager.GameState = GameState.Start;
+                case ScreenOptionResult.MainMenu:
+                    GameStateManager.GameState = GameState.MainMenu;
                     ChangeToMenuType(typeof(MainScreen));
                     break;
 
-                case ScreenOptionResult.ChangeMusicVolume:
+                case ScreenOptionResult.MusicVolumeChange:
                     AudioManager.MusicVolume /= 2;
                     if (AudioManager.MusicVolume <= 0)
                     {
@@ -336,7 +336,7 @@ namespace Lanlavel.Management
                     }
                     break;
 
-                case ScreenOptionResult.ChangeEffectsVolume:
+                case ScreenOptionResult.SoundEffectVolumeChange:
                     AudioManager.SoundEffectVolume /= 2;
                     if (AudioManager.SoundEffectVolume <= 0)
                     {
@@ -348,16 +348,16 @@ namespace Lanlavel.Management
                     }
                     break;
 
-                case ScreenOptionResult.ChangeLanguage:
+                case ScreenOptionResult.LanguageChange:
                     if (screenTextManager.CurrentLanguage == LanguageType.English)
                     {
-                        screenTextManager.CurrentLanguage = LanguageType.Pirate;
+                        screenTextManager.CurrentLanguage = LanguageType.French;
                     }
-                    else if (screenTextManager.CurrentLanguage == LanguageType.Pirate)
+                    else if (screenTextManager.CurrentLanguage == LanguageType.French)
                     {
-                        screenTextManager.CurrentLanguage = LanguageType.German;
+                        screenTextManager.CurrentLanguage = LanguageType.Spanish;
                     }
-                    else if (screenTextManager.CurrentLanguage == LanguageType.German)
+                    else if (screenTextManager.CurrentLanguage == LanguageType.Spanish)
                     {
                         screenTextManager.CurrentLanguage = LanguageType.English;
                     }
@@ -379,19 +379,19 @@ namespace Lanlavel.Management
                     ChangeToMenuType(typeof(CreditsScreen));
                     break;
 
-                case ScreenOptionResult.PauseMenu:
+                case ScreenOptionResult.Pause:
                     GameStateManager.GameState = GameState.Pause;
                     ChangeToMenuType(typeof(PauseScreen));
                     break;
 
-                case ScreenOptionResult.Unpause:
-                    GameStateManager.GameState = GameState.Data;
+                case ScreenOptionResult.Exit:
+                    GameStateManager.GameState = GameState.Exit;
                     break;
 
-                case ScreenOptionResult.BackButton:
+                case ScreenOptionResult.Back:
                     if (backScreen == typeof(MainScreen))
                     {
-                        GameStateManager.GameState = GameState.Start;
+                        GameStateManager.GameState = GameState.MainMenu;
                     }
                     else if (backScreen == typeof(PauseScreen))
                     {

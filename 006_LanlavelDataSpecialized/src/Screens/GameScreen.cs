@@ -33,7 +33,7 @@ namespace Lanlavel.DataSpecialized.Screens
 
         public override ScreenOptionResult GetScreenOptionResult()
         {
-            return ScreenOptionResult.GameEnd;
+            return ScreenOptionResult.Pause;
         }
 
         public override void ReloadText(ScreenTextManager screenText)

@@ -61,76 +61,76 @@ namespace Lanlavel.Management
 
             fireflyTimer = 0f;
 
-            playerCloud = new PrimaryCloud(new Sprite(TextureType.Cloud2, GraphicsManager.GetTextureSpecs(TextureType.Cloud2)),
+            playerCloud = new PrimaryCloud(new Sprite(TextureType.PuffyCloud, GraphicsManager.GetTextureSpecs(TextureType.PuffyCloud)),
                                             new Vector2(640f, 200f), Vector2.Zero, 0f);
             playerCloud.Stop();
             playerCloud.AddComponent(new PointLight(0.7f, new Vector2(30), 0.1f, 2000f, Color.LightYellow, false, false));
             playerCloud.AddComponent(new PointLight(0.0015f, new Vector2(6, 3), 0.15f, 1000f, Color.LightYellow, true, true));
-            playerCloud.AddComponent(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Lightning));
-            playerCloud.AddComponent(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.PlayerAttractor));
+            playerCloud.AddComponent(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.SwirlStream));
+            playerCloud.AddComponent(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Rain));
             playerCloud.Sprite.SpriteOrigin = playerCloud.GetCenterLocal();
 
-            burstParticle = new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                            Vector2.Zero, ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Fireworks), 0);
-            rainBurstParticle = new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)),
-                                                            Vector2.Zero, ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.RainExplosion), 0);
+            burstParticle = new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                            Vector2.Zero, ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.CloudBurst), 0);
+            rainBurstParticle = new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)),
+                                                            Vector2.Zero, ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.RainBurst), 0);
 
             fireflies = new List<ParticleObject> 
             {
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(-100f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 1), 
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(-100f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 1), 
 
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(500f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 2), 
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(500f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 2), 
                 
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(1600f, 500f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 2), 
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(1600f, 500f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 2), 
                 
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(2000f, 300f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 3), 
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(2000f, 300f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 3), 
                 
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(3000f, 550f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 3), 
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(3000f, 550f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 3), 
                 
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(4000f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 4), 
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(4000f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 4), 
                 
-                new ParticleObject(new Sprite(TextureType.Black, GraphicsManager.GetTextureSpecs(TextureType.Black)), 
-                                                new Vector2(2700f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.FireFly), 1)
+                new ParticleObject(new Sprite(TextureType.Empty, GraphicsManager.GetTextureSpecs(TextureType.Empty)), 
+                                                new Vector2(2700f, 400f), ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Firefly), 1)
             };
             foreach (var fly in fireflies)
             {
                 fly.AddComponent(new PointLight(0.005f, new Vector2(0.25f), 0.05f, 1500f, Color.SpringGreen, false, false));
             }
 
-            var animal = new Animal(new Sprite(TextureType.Rabbit, GraphicsManager.GetTextureSpecs(TextureType.Rabbit)), 
+            var animal = new Animal(new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)), 
                                     new Vector2(-(float)RandomGenerator.Random.NextDouble() * GraphicsManager.ScreenDimensions.X * 5.1f - 100, RandomGenerator.Random.Next(570, 630)),
                                     new Vector2(RandomGenerator.Random.Next(4, 7), 0f), 16.67f);
 
             var rand = (float) RandomGenerator.Random.NextDouble() * 0.4f + 1f;
             animal.Sprite.Scale = new Vector2(rand, rand);
 
-            var animal2 = new Animal(new Sprite(TextureType.Bird, GraphicsManager.GetTextureSpecs(TextureType.Bird)), 
+            var animal2 = new Animal(new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear)), 
                                     new Vector2(-300f, RandomGenerator.Random.Next(505, 520)),
                                     new Vector2(1.25f, 0f), 25f) {Sprite = {Scale = new Vector2(1.4f)}};
 
             environmentalUnits.Add(animal);
             environmentalUnits.Add(animal2);
 
-            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree4, GraphicsManager.GetTextureSpecs(TextureType.Tree4)),
-                                                     new Vector2(500, 250), Vector2.Zero, 0f, new Sprite(TextureType.Tree5, GraphicsManager.GetTextureSpecs(TextureType.Tree5)))
+            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree, GraphicsManager.GetTextureSpecs(TextureType.Tree)),
+                                                     new Vector2(500, 250), Vector2.Zero, 0f, new Sprite(TextureType.Leaves, GraphicsManager.GetTextureSpecs(TextureType.Leaves)))
                 { Sprite = { Scale = new Vector2(1f) } });
-            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree4, GraphicsManager.GetTextureSpecs(TextureType.Tree4)),
-                                                     new Vector2(1500, 150), Vector2.Zero, 0f, new Sprite(TextureType.Tree5, GraphicsManager.GetTextureSpecs(TextureType.Tree5)))
+            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree, GraphicsManager.GetTextureSpecs(TextureType.Tree)),
+                                                     new Vector2(1500, 150), Vector2.Zero, 0f, new Sprite(TextureType.Leaves, GraphicsManager.GetTextureSpecs(TextureType.Leaves)))
                 { Sprite = { Scale = new Vector2(0.75f) } });
-            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree4, GraphicsManager.GetTextureSpecs(TextureType.Tree4)),
-                                                      new Vector2(3000, 350), Vector2.Zero, 0f, new Sprite(TextureType.Tree5, GraphicsManager.GetTextureSpecs(TextureType.Tree5)))
+            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree, GraphicsManager.GetTextureSpecs(TextureType.Tree)),
+                                                      new Vector2(3000, 350), Vector2.Zero, 0f, new Sprite(TextureType.Leaves, GraphicsManager.GetTextureSpecs(TextureType.Leaves)))
                 { Sprite = { Scale = new Vector2(1f) } });
-            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree4, GraphicsManager.GetTextureSpecs(TextureType.Tree4)),
-                                                      new Vector2(4000, 250), Vector2.Zero, 0f, new Sprite(TextureType.Tree5, GraphicsManager.GetTextureSpecs(TextureType.Tree5)))
+            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree, GraphicsManager.GetTextureSpecs(TextureType.Tree)),
+                                                      new Vector2(4000, 250), Vector2.Zero, 0f, new Sprite(TextureType.Leaves, GraphicsManager.GetTextureSpecs(TextureType.Leaves)))
                 { Sprite = { Scale = new Vector2(0.8f) } });
-            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree4, GraphicsManager.GetTextureSpecs(TextureType.Tree4)),
-                                                      new Vector2(5800, 200), Vector2.Zero, 0f, new Sprite(TextureType.Tree5, GraphicsManager.GetTextureSpecs(TextureType.Tree5)))
+            environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree, GraphicsManager.GetTextureSpecs(TextureType.Tree)),
+                                                      new Vector2(5800, 200), Vector2.Zero, 0f, new Sprite(TextureType.Leaves, GraphicsManager.GetTextureSpecs(TextureType.Leaves)))
                 { Sprite = { Scale = new Vector2(1f) } });
         }
 
@@ -221,7 +221,7 @@ namespace Lanlavel.Management
             {
                 if (isLightning && lightningFrameCount > 1)
                 {
-                    if (lightningFlashCount == 0) AudioManager.PlayOneShotSound(SoundEffectType.ThunderStrike);
+                    if (lightningFlashCount == 0) AudioManager.PlayOneShotSound(SoundEffectType.Thunder);
 
                     isLightning = false;
                     lightningFrameCount = 0;
@@ -284,14 +284,14 @@ namespace Lanlavel.Management
 
                     if (unit.Position.X > GraphicsManager.ScreenDimensions.X * 5.1f + 500 + ScreenManager.SpawnOffset.X)
                     {
-                        unit.Velocity = unit.Sprite.TextureType == TextureType.Rabbit ? 
+                        unit.Velocity = unit.Sprite.TextureType == TextureType.Fox ? 
                             new Vector2(Math.Abs(RandomGenerator.Random.Next(4, 7)), Math.Abs(unit.Velocity.Y)) * -1f : 
                             new Vector2(Math.Abs(unit.Velocity.X), Math.Abs(unit.Velocity.Y)) * -1f;
                         unit.Sprite.SpriteEffects = SpriteEffects.FlipHorizontally;
                     }
                     if (unit.Position.X < - 500 + ScreenManager.SpawnOffset.X)
                     {
-                        unit.Velocity = unit.Sprite.TextureType == TextureType.Rabbit ? 
+                        unit.Velocity = unit.Sprite.TextureType == TextureType.Fox ? 
                             new Vector2(Math.Abs(RandomGenerator.Random.Next(4, 7)), Math.Abs(unit.Velocity.Y)) : 
                             new Vector2(Math.Abs(unit.Velocity.X), Math.Abs(unit.Velocity.Y));
                         unit.Sprite.SpriteEffects = SpriteEffects.None;
@@ -346,21 +346,21 @@ namespace Lanlavel.Management
                 if (unit is SecondaryCloud)
                 {
                     if (PixelShaderEffectManager.DarknessAmount < 0.65f) cloudCollectionCount++;
-                    AudioManager.PlayOneShotSound(SoundEffectType.Collect);
+                    AudioManager.PlayOneShotSound(SoundEffectType.Pop);
                     burstParticle.Position = (unit.Position + unit.GetCenterLocal()) - unit.Sprite.SpriteOrigin * unit.Sprite.Scale;
                     burstParticle.Emit();
                     if (cloudCollectionCount == nextGain)
                     {
                         nextGain = cloudCollectionCount + 3;
                         nextLoss = cloudCollectionCount - 3;
-                        playerCloud.HandleCloudCollected(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Rainbow),
-                                                            ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.PlayerAttractor));
+                        playerCloud.HandleCloudCollected(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.MiniSwirlStream),
+                                                            ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Rain));
                     }
                 }
                 if (unit is RainDrop)
                 {
                     rainCollectionCount++;
-                    AudioManager.PlayOneShotSound(SoundEffectType.Collect);
+                    AudioManager.PlayOneShotSound(SoundEffectType.Pop);
                     rainBurstParticle.Position = (unit.Position + unit.GetCenterLocal()) - unit.Sprite.SpriteOrigin * unit.Sprite.Scale; 
                     rainBurstParticle.Emit();
                 }
@@ -430,7 +430,7 @@ namespace Lanlavel.Management
             int currentCount;
             for (currentCount = collectUnits.Count(u => u is SecondaryCloud); currentCount < cloudsOnScreen; currentCount++)
             {
-                var cloud = new SecondaryCloud(new Sprite(TextureType.Cloud2, GraphicsManager.GetTextureSpecs(TextureType.Cloud2)),
+                var cloud = new SecondaryCloud(new Sprite(TextureType.PuffyCloud, GraphicsManager.GetTextureSpecs(TextureType.PuffyCloud)),
                                                         new Vector2((float)RandomGenerator.Random.NextDouble() * 5.1f * GraphicsManager.ScreenDimensions.X + ScreenManager.SpawnOffset.X,
                                                                     RandomGenerator.Random.Next(0, (int) (GraphicsManager.ScreenDimensions.Y * 0.7f))),
                                                         Vector2.Zero, 0f) {Sprite = {Scale = new Vector2(0.01f, 0.01f)}};
@@ -448,7 +448,7 @@ namespace Lanlavel.Management
                                         new Vector2(0f, (float)RandomGenerator.Random.NextDouble() + 2f), 0f) {Sprite = {Scale = new Vector2(0.1f)}};
 
                 drop.Stop();
-                drop.AddComponent(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.RainSplash));
+                drop.AddComponent(ParticleSystemCreator.GetNewParticleSystem(ParticleSystemType.Sparkle));
                 drop.AddComponent(new PointLight(0.5f, new Vector2(1.5f), 0.1f, 2000f, Color.Blue, false, true));
 
                 collectUnits.Add(drop);
@@ -456,7 +456,7 @@ namespace Lanlavel.Management
 
             if (isRaining)
             {
-                var grassLand = environmentalUnits.FirstOrDefault(u => u.Sprite.TextureType == TextureType.Tree4 && u.GetCenterInWorld().X >
+                var grassLand = environmentalUnits.FirstOrDefault(u => u.Sprite.TextureType == TextureType.Tree && u.GetCenterInWorld().X >
                                         playerCloud.Position.X - 10 * (cloudCollectionCount/ 3)
                                         && u.GetCenterInWorld().X < playerCloud.Position.X + 10 * (cloudCollectionCount / 3));
 
@@ -472,11 +472,11 @@ namespace Lanlavel.Management
                 environmentalGrowthTimer += GameTimer.GameTime.ElapsedGameTime.Milliseconds;
                 if (environmentalGrowthTimer > growthCoolDownTime)
                 {
-                    var numInScreen = environmentalUnits.Count(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree4));
+                    var numInScreen = environmentalUnits.Count(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree));
 
                     if (numInScreen > 110)
                     {
-                        var unitsToRemove = environmentalUnits.Where(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree4)).ToList();
+                        var unitsToRemove = environmentalUnits.Where(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree)).ToList();
                         if (unitsToRemove.Count() > 0)
                         {
                             var removalCandidate = unitsToRemove.ElementAt(RandomGenerator.Random.Next(0, unitsToRemove.Count()));
@@ -491,27 +491,27 @@ namespace Lanlavel.Management
                     {
                         case 0:
                         case 1:
-                            type = TextureType.Grass;
+                            type = TextureType.Bush2;
                             break;
                         case 2:
                         case 3:
                             type = TextureType.Bush;
                             break;
                         case 4:
-                            type = TextureType.Tree1;
+                            type = TextureType.Flower;
                             rand = 1f;
                             break;
                         case 5:
-                            type = TextureType.Tree2;
+                            type = TextureType.Flower2;
                             rand = 1f;
                             break;
                         case 6:
                         case 7:
-                            type = TextureType.PalmTree;
+                            type = TextureType.Rose;
                             rand = 0.3f;
                             break;
                         default:
-                            type = TextureType.Grass;
+                            type = TextureType.Bush2;
                             break;
                     }
 
@@ -519,7 +519,7 @@ namespace Lanlavel.Management
                                                                             (int) playerCloud.Position.X  + 10 * (cloudCollectionCount / 3)), 
                                                                             RandomGenerator.Random.Next(520, 630));
 
-                    if (type == TextureType.Tree1)
+                    if (type == TextureType.Flower)
                     {
                         position += new Vector2(0f, 20f);
                     }
@@ -536,7 +536,7 @@ namespace Lanlavel.Management
                         
                         if (numAnimals1 < 5)
                         {
-                            var animal = new Animal(new Sprite(TextureType.Rabbit, GraphicsManager.GetTextureSpecs(TextureType.Rabbit)),
+                            var animal = new Animal(new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)),
                                         new Vector2(ScreenManager.SpawnOffset.X - 200, RandomGenerator.Random.Next(570, 630)),
                                         new Vector2(RandomGenerator.Random.Next(4, 7), 0f), 16.67f);
 
@@ -547,7 +547,7 @@ namespace Lanlavel.Management
                         }
                         else if (numAnimals1 == 5)
                         {
-                            var animal2 = new Animal(new Sprite(TextureType.Bird, GraphicsManager.GetTextureSpecs(TextureType.Bird)),
+                            var animal2 = new Animal(new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear)),
                                                     new Vector2(ScreenManager.SpawnOffset.X - 300, RandomGenerator.Random.Next(505, 520)),
                                                     new Vector2(1.25f, 0f), 25f) { Sprite = { Scale = new Vector2(1.4f) } };
 

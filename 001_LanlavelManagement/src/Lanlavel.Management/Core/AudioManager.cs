@@ -68,7 +68,7 @@ namespace Lanlavel.Management
             };
             _songs = new Dictionary<SongType, Song>
             {
-                {SongType.Background, contentManager.Load<Song>("Sounds/Sam Rivers")}
+                {SongType.BackgroundMusic, contentManager.Load<Song>("Sounds/Sam Rivers")}
             };
             _rain = _sounds.Where(s => s.Key == SoundEffectType.Rain).First().Value.CreateInstance();
             _rain.IsLooped = true;

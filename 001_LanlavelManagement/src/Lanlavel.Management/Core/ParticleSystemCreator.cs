@@ -13,7 +13,7 @@ namespace Lanlavel.Management
             ParticleSystem returnParticleSystem;
             switch (particleSystemType)
             {
-                case ParticleSystemType.Rocket:
+                case ParticleSystemType.CloudBurst:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
                             false, //stretch till end
@@ -30,7 +30,7 @@ namespace Lanlavel.Management
                             new Vector2(1f),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Point, GraphicsManager.GetTextureSpecs(TextureType.Point))
+                                new Sprite(TextureType.PuffyCloud, GraphicsManager.GetTextureSpecs(TextureType.PuffyCloud))
                             }), //texture
                         new ParticleAnimator(new List<Color>
                                                           {
@@ -46,7 +46,7 @@ namespace Lanlavel.Management
                             Vector2.Zero);
                     break;
 
-                case ParticleSystemType.ExplosionLowDensity:
+                case ParticleSystemType.SwirlStream:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
                             true,
@@ -63,7 +63,7 @@ namespace Lanlavel.Management
                             new Vector2(10, 10),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Bullet10Px, GraphicsManager.GetTextureSpecs(TextureType.Bullet10Px))
+                                new Sprite(TextureType.Swirl, GraphicsManager.GetTextureSpecs(TextureType.Swirl))
                             }),
                         new ParticleAnimator(new List<Color>
                                                           {
@@ -83,7 +83,7 @@ namespace Lanlavel.Management
                             Vector2.Zero);
                     break;
 
-                case ParticleSystemType.ExplosionHighDensity:
+                case ParticleSystemType.MiniSwirlStream:
                     returnParticleSystem =
                         new ParticleSystem(
                             new ParticleEmitter(
@@ -101,7 +101,7 @@ namespace Lanlavel.Management
                                 new Vector2(10, 10),
                                 new List<Sprite>
                             {
-                                new Sprite(TextureType.Bullet10Px, GraphicsManager.GetTextureSpecs(TextureType.Bullet10Px))
+                                new Sprite(TextureType.Swirl, GraphicsManager.GetTextureSpecs(TextureType.Swirl))
                             }),
                             new ParticleAnimator(new List<Color>
                                                           {
@@ -138,7 +138,7 @@ namespace Lanlavel.Management
                             new Vector2(140, 0),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Rain, GraphicsManager.GetTextureSpecs(TextureType.Rain))
+                                new Sprite(TextureType.RainParticle, GraphicsManager.GetTextureSpecs(TextureType.RainParticle))
                             }),
                         new ParticleAnimator(new List<Color>
                                                           {
@@ -150,7 +150,7 @@ namespace Lanlavel.Management
                             Vector2.Zero);
                     break;
 
-                case ParticleSystemType.SuperRain:
+                case ParticleSystemType.ScreenRain:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
                             true,
@@ -167,7 +167,7 @@ namespace Lanlavel.Management
                             new Vector2(1280, 200),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Rain, GraphicsManager.GetTextureSpecs(TextureType.Rain))
+                                new Sprite(TextureType.RainParticle, GraphicsManager.GetTextureSpecs(TextureType.RainParticle))
                             }),
                         new ParticleAnimator(new List<Color>
                                                           {
@@ -179,7 +179,7 @@ namespace Lanlavel.Management
                             Vector2.Zero);
                     break;
 
-                case ParticleSystemType.SnowSuperLow:
+                case ParticleSystemType.Sparkle:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
                             true,
@@ -196,7 +196,7 @@ namespace Lanlavel.Management
                             new Vector2(15, 15),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Bullet, GraphicsManager.GetTextureSpecs(TextureType.Bullet))
+                                new Sprite(TextureType.Glow, GraphicsManager.GetTextureSpecs(TextureType.Glow))
                             }),
                         new ParticleAnimator(new List<Color>
                                                           {
@@ -208,7 +208,7 @@ namespace Lanlavel.Management
                             Vector2.Zero);
                     break;
 
-                case ParticleSystemType.SnowSuperHigh:
+                case ParticleSystemType.RainBurst:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
                             false,
@@ -225,7 +225,7 @@ namespace Lanlavel.Management
                             new Vector2(30, 30),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Bullet, GraphicsManager.GetTextureSpecs(TextureType.Bullet))
+                                new Sprite(TextureType.Glow, GraphicsManager.GetTextureSpecs(TextureType.Glow))
                             }),
                         new ParticleAnimator(new List<Color>
                                                           {
@@ -237,7 +237,7 @@ namespace Lanlavel.Management
                             Vector2.Zero);
                     break;
 
-                case ParticleSystemType.HealthSparkle:
+                case ParticleSystemType.Firefly:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
                             true,
@@ -254,7 +254,7 @@ namespace Lanlavel.Management
                             new Vector2(10, 10),
                             new List<Sprite>
                             {
-                                new Sprite(TextureType.Bullet, GraphicsManager.GetTextureSpecs(TextureType.Bullet))
+                                new Sprite(TextureType.Glow, GraphicsManager.GetTextureSpecs(TextureType.Glow))
                             }),
                         new ParticleAnimator(new List<Color>
                                                           {

@@ -15,7 +15,7 @@ namespace Lanlavel.DataComponent.Components
         public float PulsatePercentage { get; set; }
         public bool IsAffectedByScreenSize { get; set; }
         public bool ShouldPulsate { get; set; }
-        public PointLight(float strength, Vector2 scale, float scalePulsatePercentage, float timeForOnePulse, Color color, bool isAffectedByScreenSize, bool shouldPulsate)
+        public PointLight(float strength, Vector2 scale, float scalePulsatePercentage, float timeForOnePulse, Color color, bool isAffectedByScreenSize = false, bool shouldPulsate = true)
         {
             Scale = scale;
             PulsateTime = timeForOnePulse;

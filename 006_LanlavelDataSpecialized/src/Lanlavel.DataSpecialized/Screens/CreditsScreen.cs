@@ -25,7 +25,7 @@ namespace Lanlavel.DataSpecialized.Screens
             
             TextFields = new List<TextField>()
                 {
-                    new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.Back), new Vector2(150, 650),Color.White, true),
+                    new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new Vector2(150, 650),Color.White, true),
                 };
             TextFields[0].IsSelected = true;
         }
@@ -53,8 +53,8 @@ namespace Lanlavel.DataSpecialized.Screens
         public override ScreenOptionResult GetScreenOptionResult()
         {
             if (this.TextFields[0].IsSelected)
-                return ScreenOptionResult.BackPressed;
-            return ScreenOptionResult.DoNothing;
+                return ScreenOptionResult.Back;
+            return ScreenOptionResult.None;
         }
 
 
@@ -63,7 +63,7 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields.Clear();
             TextFields = new List<TextField>()
                 {
-                    new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.Back), new Vector2(150, 650),Color.White, true),
+                    new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new Vector2(150, 650),Color.White, true),
                 };
             TextFields[0].IsSelected = true;
             

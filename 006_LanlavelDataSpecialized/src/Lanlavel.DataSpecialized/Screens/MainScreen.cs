@@ -20,13 +20,13 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields = new List<TextField>
 
                              {
-                                 new TextField(FontType.HelpSmall, screenText.GetText(LanguageKey.Game), new Vector2(640, 100),
+                                 new TextField(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new Vector2(640, 100),
                                                Color.White, false),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Title), new Vector2(640, 250), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Play), new Vector2(640, 350), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Leaderboards), new Vector2(640, 450), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Credits), new Vector2(640, 550), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Play), new Vector2(640, 250), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Directions), new Vector2(640, 350), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Options), new Vector2(640, 450), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Credits), new Vector2(640, 550), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
                              };
             TextFields[1].IsSelected = true;
         }
@@ -58,16 +58,16 @@ namespace Lanlavel.DataSpecialized.Screens
         public override ScreenOptionResult GetScreenOptionResult()
         {
             if (TextFields[1].IsSelected)
-                return ScreenOptionResult.TitlePressed;
+                return ScreenOptionResult.NewGame;
             if (TextFields[2].IsSelected)
-                return ScreenOptionResult.LevelPressed;
+                return ScreenOptionResult.Directions;
             if (TextFields[3].IsSelected)
-                return ScreenOptionResult.LeaderboardsPressed;
+                return ScreenOptionResult.Options;
             if (TextFields[4].IsSelected)
-                return ScreenOptionResult.CreditsPressed;
+                return ScreenOptionResult.Credits;
             if (TextFields[5].IsSelected)
-                return ScreenOptionResult.QuitPressed;
-            return ScreenOptionResult.DoNothing;
+                return ScreenOptionResult.Exit;
+            return ScreenOptionResult.None;
         }
 
 
@@ -77,13 +77,13 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields = new List<TextField>
 
                              {
-                                 new TextField(FontType.HelpSmall, screenText.GetText(LanguageKey.Game), new Vector2(640, 100),
+                                 new TextField(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new Vector2(640, 100),
                                                Color.White, false),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Title), new Vector2(640, 250), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Play), new Vector2(640, 350), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Leaderboards), new Vector2(640, 450), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Credits), new Vector2(640, 550), Color.White, true),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Play), new Vector2(640, 250), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Directions), new Vector2(640, 350), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Options), new Vector2(640, 450), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Credits), new Vector2(640, 550), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
                              };
             TextFields[1].IsSelected = true;
         }

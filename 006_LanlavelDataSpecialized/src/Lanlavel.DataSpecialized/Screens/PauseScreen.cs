@@ -20,13 +20,13 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields = new List<TextField>
 
                              {
-                                 new TextField(FontType.HelpSmall, screenText.GetText(LanguageKey.Game), new Vector2(640, 100),
+                                 new TextField(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new Vector2(640, 100),
                                                Color.White, false),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Paused), new Vector2(640, 250), Color.White, false),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.BackToGame), new Vector2(640, 350), Color.White, true),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.Leaderboards), new Vector2(640, 450), Color.White, true),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.TryAgain), new Vector2(640, 550), Color.White, true),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Paused), new Vector2(640, 250), Color.White, false),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Continue), new Vector2(640, 350), Color.White, true),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Options), new Vector2(640, 450), Color.White, true),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.MainMenu), new Vector2(640, 550), Color.White, true),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
                              };
             TextFields[2].IsSelected = true;
         }
@@ -59,14 +59,14 @@ namespace Lanlavel.DataSpecialized.Screens
         public override ScreenOptionResult GetScreenOptionResult()
         {
             if (TextFields[2].IsSelected)
-                return ScreenOptionResult.TryAgainPressed;
+                return ScreenOptionResult.Game;
             if (TextFields[3].IsSelected)
-                return ScreenOptionResult.LeaderboardsPressed;
+                return ScreenOptionResult.Options;
             if (TextFields[4].IsSelected)
-                return ScreenOptionResult.MenuPressed;
+                return ScreenOptionResult.MainMenu;
             if (TextFields[5].IsSelected)
-                return ScreenOptionResult.QuitPressed;
-            return ScreenOptionResult.DoNothing;
+                return ScreenOptionResult.Exit;
+            return ScreenOptionResult.None;
         }
 
 
@@ -75,13 +75,13 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields.Clear();
             TextFields = new List<TextField>
                              {
-                                 new TextField(FontType.HelpSmall, screenText.GetText(LanguageKey.Game), new Vector2(640, 100),
+                                 new TextField(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new Vector2(640, 100),
                                                Color.White, false),
-                                 new TextField(FontType.Title, screenText.GetText(LanguageKey.Paused), new Vector2(640, 250), Color.White, false),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.BackToGame), new Vector2(640, 350), Color.White, true),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.Leaderboards), new Vector2(640, 450), Color.White, true),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.TryAgain), new Vector2(640, 550), Color.White, true),
-                                 new TextField(FontType.RightWeather, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
+                                 new TextField(FontType.ForteLarge, screenText.GetText(LanguageKey.Paused), new Vector2(640, 250), Color.White, false),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Continue), new Vector2(640, 350), Color.White, true),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Options), new Vector2(640, 450), Color.White, true),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.MainMenu), new Vector2(640, 550), Color.White, true),
+                                 new TextField(FontType.ForteMedium, screenText.GetText(LanguageKey.Exit), new Vector2(640, 650), Color.White, true),
                              };
             TextFields[2].IsSelected = true;
         }

@@ -43,7 +43,7 @@ namespace Lanlavel.DataSpecialized.Units
         {
             if (!isFinishedGrowing)
             {
-                if (Sprite.TextureType == TextureType.Fungus_Green && shouldFadeIn)
+                if (Sprite.TextureType == TextureType.Tree && shouldFadeIn)
                 {
                     fadeIn.Color = new Color(fadeIn.Color.R + 1, fadeIn.Color.G + 1, fadeIn.Color.B + 1, fadeIn.Color.A + 1);
 
@@ -55,7 +55,7 @@ namespace Lanlavel.DataSpecialized.Units
                     }
                 }
 
-                if (Sprite.TextureType == TextureType.Fungus_Orange && GetFrame().X == 37)
+                if (Sprite.TextureType == TextureType.Flower && GetFrame().X == 37)
                 {
                     Stop();
                     isFinishedGrowing = true;
@@ -63,7 +63,7 @@ namespace Lanlavel.DataSpecialized.Units
                     AddComponent(new PointLight(0.002f, Vector2.One, 0.07f, 3000f, Color.Orange));
                 }
 
-                if (Sprite.TextureType == TextureType.Fungus_Purple && GetFrame().X == 39)
+                if (Sprite.TextureType == TextureType.Flower2 && GetFrame().X == 39)
                 {
                     Stop();
                     isFinishedGrowing = true;
@@ -71,7 +71,7 @@ namespace Lanlavel.DataSpecialized.Units
                     AddComponent(new PointLight(0.3f, Vector2.One, 0.07f, 3000f, Color.Purple));
                 }
 
-                if (Sprite.TextureType == TextureType.Fungus_Yellow && GetFrame().X == 39)
+                if (Sprite.TextureType == TextureType.Rose && GetFrame().X == 39)
                 {
                     Stop();
                     isFinishedGrowing = true;
@@ -79,26 +79,26 @@ namespace Lanlavel.DataSpecialized.Units
                     AddComponent(new PointLight(0.3f, Vector2.One, 0.07f, 3000f, Color.Red));
                 }
 
-                if (Sprite.TextureType == TextureType.Smoke_Green && GetFrame().X == (19 * (int)Frame.One))
+                if (Sprite.TextureType == TextureType.Bush && GetFrame().X == (19 * (int)Frame.One))
                 {
                     Stop();
                     isFinishedGrowing = true;
                 }
 
-                if (Sprite.TextureType == TextureType.Smoke_Black && GetFrame().X == (19 * (int)Frame.One))
+                if (Sprite.TextureType == TextureType.Bush2 && GetFrame().X == (19 * (int)Frame.One))
                 {
                     Stop();
                     isFinishedGrowing = true;
                 }
             }
 
-            if (Sprite.TextureType == TextureType.Fungus_Orange || Sprite.TextureType == TextureType.Fungus_Purple || Sprite.TextureType == TextureType.Fungus_Yellow)
+            if (Sprite.TextureType == TextureType.Flower || Sprite.TextureType == TextureType.Flower2 || Sprite.TextureType == TextureType.Rose)
             {
                 foreach (var component in Components.Where(c => c is PointLight))
                 {
-                    if (Sprite.TextureType == TextureType.Fungus_Orange)
+                    if (Sprite.TextureType == TextureType.Flower)
                         component.Update(gameTime, GetCenterInWorld() + new Vector2(-2, -20));
-                    else if (Sprite.TextureType == TextureType.Fungus_Yellow)
+                    else if (Sprite.TextureType == TextureType.Rose)
                         component.Update(gameTime, GetCenterInWorld() + new Vector2(-1, -22));
                     else
                         component.Update(gameTime, GetCenterInWorld() + new Vector2(0, -13));

@@ -85,7 +85,7 @@ namespace Lanlavel
             // Initialize the Game if necessary
             // Has to be done like this because it can't happen while looping through ?
 
-            if (GameStateManager.GameState == GameState.RestartGame)
+            if (GameStateManager.GameState == GameState.NewGame)
             {
                 gameObjectManager = new ObjectManager();
                 GameStateManager.GameState = GameState.Game;
@@ -154,7 +154,7 @@ namespace Lanlavel
             GraphicsDevice.Clear(Color.WhiteSmoke);
 
             // Has to be done like this because it can't happen while looping through ?
-            if (GameStateManager.GameState == GameState.RestartGame)
+            if (GameStateManager.GameState == GameState.NewGame)
             {
                 gameObjectManager = new ObjectManager();
                 GameStateManager.GameState = GameState.Game;

@@ -57,7 +57,7 @@ namespace Lanlavel.Core {
             this.IsSelected = false;
         }
 
-        public TextField(FontType fontType, string text, Vector2 position, Color color, bool isSelectable)
+        public TextField(FontType fontType, string text, Vector2 position, Color color, bool isSelectable = false)
         {
             this.FontType = fontType;
 

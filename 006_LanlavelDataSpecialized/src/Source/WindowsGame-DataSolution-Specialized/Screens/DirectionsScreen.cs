@@ -25,16 +25,16 @@ namespace Lanlavel.DataSpecialized.Screens
         {
             TextFields = new()
             {
-                new(FontType.Default, screenText.GetText(LanguageKey.DirectionsTitle), new(640, 40), Color.White, false),
-                new(FontType.Small, screenText.GetText(LanguageKey.CloudLabel), new(180, 235), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.RainLabel), new(674, 235), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line1RainLabel), new(674, 260), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line2RainLabel), new(674, 285), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.CloudRainLabel), new(180, 535), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.LightningLabel), new(674, 535), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line1CloudRainLabel), new(674, 560), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line2CloudRainLabel), new(674, 585), Color.White),
-                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(150, 655), Color.White, true)
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Directions), new(640, 40), Color.White, false),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingClouds), new(180, 235), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToRain), new(674, 235), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.RainingRemovesClouds), new(674, 260), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.MoreCloudsMoreRain), new(674, 285), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingRain), new(180, 535), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToLightning), new(674, 535), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningGivesRain), new(674, 560), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningRecharges), new(674, 585), Color.White),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(150, 655), Color.White, true)
             };
 
             TextFields[9].IsSelected = true;
@@ -111,16 +111,16 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields.Clear();
             TextFields = new()
             {
-                new(FontType.Default, screenText.GetText(LanguageKey.DirectionsTitle), new(640, 40), Color.White, false),
-                new(FontType.Small, screenText.GetText(LanguageKey.CloudLabel), new(150, 295), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.RainLabel), new(704, 295), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line1RainLabel), new(704, 320), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line2RainLabel), new(704, 345), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.CloudRainLabel), new(150, 615), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.LightningLabel), new(704, 615), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line1CloudRainLabel), new(704, 640), Color.White),
-                new(FontType.Small, screenText.GetText(LanguageKey.Line2CloudRainLabel), new(704, 665), Color.White),
-                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(100, 675), Color.White, true)
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Directions), new(640, 40), Color.White, false),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingClouds), new(150, 295), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToRain), new(704, 295), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.RainingRemovesClouds), new(704, 320), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.MoreCloudsMoreRain), new(704, 345), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingRain), new(150, 615), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToLightning), new(704, 615), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningGivesRain), new(704, 640), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningRecharges), new(704, 665), Color.White),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(100, 675), Color.White, true)
             };
 
             TextFields[9].IsSelected = true;

@@ -25,19 +25,19 @@ namespace Lanlavel.DataSpecialized.Screens
 
             volumeOptions = new()
             {
-                screenText.GetText(LanguageKey.OptionsVolume0),
-                screenText.GetText(LanguageKey.OptionsVolume1),
-                screenText.GetText(LanguageKey.OptionsVolume2),
-                screenText.GetText(LanguageKey.OptionsVolume3)
+                screenText.GetText(LanguageKey.High),
+                screenText.GetText(LanguageKey.Medium),
+                screenText.GetText(LanguageKey.Low),
+                screenText.GetText(LanguageKey.Off)
             };
 
             TextFields = new()
             {
-                new(FontType.DefaultLarge, screenText.GetText(LanguageKey.OptionsTitle), new(640, 100), Color.White, false),
-                new(FontType.DefaultMedium, screenText.GetText(LanguageKey.OptionsLabel), new(640, 250), Color.White, false),
-                new(FontType.Default, screenText.GetText(LanguageKey.OptionsMusicVolumeLabel) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
-                new(FontType.Default, screenText.GetText(LanguageKey.OptionsEffectVolumeLabel) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
-                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(640, 550), Color.White, true)
+                new(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new(640, 100), Color.White, false),
+                new(FontType.ForteHuge, screenText.GetText(LanguageKey.Options), new(640, 250), Color.White, false),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.MusicVolume) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.SoundEffectVolume) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(640, 550), Color.White, true)
             };
 
             TextFields[2].IsSelected = true;
@@ -87,7 +87,7 @@ namespace Lanlavel.DataSpecialized.Screens
                 sb.Append(volumeOptions[currentMusicSelectionIndex]);
                 TextFields[2].Text = sb;
 
-                return ScreenOptionResult.ChangedMusicVolume;
+                return ScreenOptionResult.MusicVolumeChange;
             }
 
             if (TextFields[3].IsSelected)
@@ -103,7 +103,7 @@ namespace Lanlavel.DataSpecialized.Screens
                 sb.Append(volumeOptions[currentSoundEffectSelectionIndex]);
                 TextFields[3].Text = sb;
 
-                return ScreenOptionResult.ChangedSoundEffectVolume;
+                return ScreenOptionResult.SoundEffectVolumeChange;
             }
 
             if (TextFields[4].IsSelected)
@@ -122,26 +122,26 @@ namespace Lanlavel.DataSpecialized.Screens
 
             volumeOptions = new()
             {
-                screenText.GetText(LanguageKey.OptionsVolume0),
-                screenText.GetText(LanguageKey.OptionsVolume1),
-                screenText.GetText(LanguageKey.OptionsVolume2),
-                screenText.GetText(LanguageKey.OptionsVolume3)
+                screenText.GetText(LanguageKey.High),
+                screenText.GetText(LanguageKey.Medium),
+                screenText.GetText(LanguageKey.Low),
+                screenText.GetText(LanguageKey.Off)
             };
 
             languageOptions = new()
             {
-                screenText.GetText(LanguageKey.OptionsEnglish),
-                screenText.GetText(LanguageKey.OptionsSpanish),
-                screenText.GetText(LanguageKey.OptionsDutch)
+                screenText.GetText(LanguageKey.English),
+                screenText.GetText(LanguageKey.French),
+                screenText.GetText(LanguageKey.Spanish)
             };
 
             TextFields = new()
             {
-                new(FontType.DefaultLarge, screenText.GetText(LanguageKey.OptionsTitle), new(640, 100), Color.White, false),
-                new(FontType.DefaultMedium, screenText.GetText(LanguageKey.OptionsLabel), new(640, 250), Color.White, false),
-                new(FontType.Default, screenText.GetText(LanguageKey.OptionsMusicVolumeLabel) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
-                new(FontType.Default, screenText.GetText(LanguageKey.OptionsEffectVolumeLabel) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
-                new(FontType.Default, screenText.GetText(LanguageKey.Return), new(640, 550), Color.White, true)
+                new(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new(640, 100), Color.White, false),
+                new(FontType.ForteHuge, screenText.GetText(LanguageKey.Options), new(640, 250), Color.White, false),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.MusicVolume) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.SoundEffectVolume) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(640, 550), Color.White, true)
             };
 
             TextFields[4].IsSelected = true;

@@ -1,0 +1,7 @@
+namespace Lanlavel.Core
+{
+    public enum Frame
+    {
+        One = 1
+    }
+}
