@@ -31,13 +31,21 @@ namespace Lanlavel.DataSpecialized.Screens
                 screenText.GetText(LanguageKey.Off)
             };
 
+            languageOptions = new()
+            {
+                screenText.GetText(LanguageKey.English),
+                screenText.GetText(LanguageKey.French),
+                screenText.GetText(LanguageKey.Spanish)
+            };
+
             TextFields = new()
             {
                 new(FontType.ForteHugeBold, screenText.GetText(LanguageKey.Lanlavel), new(640, 100), Color.White, false),
                 new(FontType.ForteHuge, screenText.GetText(LanguageKey.Options), new(640, 250), Color.White, false),
                 new(FontType.ForteMedium, screenText.GetText(LanguageKey.MusicVolume) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
                 new(FontType.ForteMedium, screenText.GetText(LanguageKey.SoundEffectVolume) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
-                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(640, 550), Color.White, true)
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Language) + ": " + languageOptions[(int)screenText.CurrentLanguage], new(640, 550), Color.White, true),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(640, 650), Color.White, true)
             };
 
             TextFields[2].IsSelected = true;
@@ -108,6 +116,11 @@ namespace Lanlavel.DataSpecialized.Screens
 
             if (TextFields[4].IsSelected)
             {
+                return ScreenOptionResult.LanguageChange;
+            }
+
+            if (TextFields[5].IsSelected)
+            {
                 return ScreenOptionResult.Back;
             }
 
@@ -141,7 +154,8 @@ namespace Lanlavel.DataSpecialized.Screens
                 new(FontType.ForteHuge, screenText.GetText(LanguageKey.Options), new(640, 250), Color.White, false),
                 new(FontType.ForteMedium, screenText.GetText(LanguageKey.MusicVolume) + ": " + volumeOptions[currentMusicSelectionIndex], new(640, 350), Color.White, true),
                 new(FontType.ForteMedium, screenText.GetText(LanguageKey.SoundEffectVolume) + ": " + volumeOptions[currentSoundEffectSelectionIndex], new(640, 450), Color.White, true),
-                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(640, 550), Color.White, true)
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Language) + ": " + languageOptions[(int)screenText.CurrentLanguage], new(640, 550), Color.White, true),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(640, 650), Color.White, true)
             };
 
             TextFields[4].IsSelected = true;
