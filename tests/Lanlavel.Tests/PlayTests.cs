@@ -16,6 +16,9 @@ namespace Lanlavel.Tests
     public class PlayTests
     {
         [Fact]
+        public void TheLeftStickFliesTheCloudWhichStaysOnScreenAndTheSceneScrollsWithTheWorld() => GameDriver.Play<PlayTests>(nameof(Moving));
+
+        [Fact]
         public void FlyingIntoCloudsCollectsThemAndDarkensTheSkyUpTo065() => GameDriver.Play<PlayTests>(nameof(CollectClouds));
 
         [Fact]
@@ -23,6 +26,24 @@ namespace Lanlavel.Tests
 
         [Fact]
         public void RaindropsAddRainAndLightningNeedsDarknessAbove05AndItsCooldown() => GameDriver.Play<PlayTests>(nameof(RaindropsAndLightning));
+
+        private static IEnumerable<Func<bool>> Moving(GameDriver d)
+        {
+            foreach (var step in StartPlaying(d))
+                yield return step;
+            var player = Field<PrimaryCloud>(d.Objects, "playerCloud");
+            var tree = Field<List<Unit>>(d.Objects, "environmentalUnits").First(u => u.Sprite.TextureType == TextureType.Tree);
+            var treeStart = tree.Position.X;
+            d.SetAxis(GameDriver.LeftX, 1);
+            d.SetAxis(GameDriver.LeftY, -1);
+            yield return d.Frames(60);
+            Assert.InRange(player.Position.X, 1200, 1280);
+            Assert.InRange(player.Position.Y, 0, 50);
+            var scrolled = ((GameScreen)d.CurrentScreen).GetScrollOffset().X;
+            Assert.True(scrolled < -100);
+            // The world's units take each frame's scroll one frame later.
+            Assert.InRange(tree.Position.X - treeStart - scrolled, -0.1f, Math.Abs(ScreenManager.LastMovementAmount.X) + 0.1f);
+        }
 
         private static IEnumerable<Func<bool>> CollectClouds(GameDriver d)
         {
