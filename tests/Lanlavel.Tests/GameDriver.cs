@@ -139,35 +139,27 @@ namespace Lanlavel.Tests
         public Func<bool> Frames(int count) => () => --count < 0;
 
         /// <summary>Presses a button and lets it go, a few frames each, as the menus act on release.</summary>
-        public Func<bool> Press(int button)
-        {
-            var frame = 0;
-            return () =>
-            {
-                frame++;
-                if (frame == 1 || frame == 4)
-                    SDL_JoystickSetVirtualButton(pad, button, (byte)(frame == 1 ? 1 : 0));
-                return frame > 6;
-            };
-        }
+        public Func<bool> Press(int button) => PushAndLetGo(down => SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0)));
 
         /// <summary>Tilts the left stick up (+1) or down (-1) and lets it back, as a menu step.</summary>
-        public Func<bool> Tilt(float up)
-        {
-            var frame = 0;
-            return () =>
-            {
-                frame++;
-                if (frame == 1 || frame == 4)
-                    SetAxis(LeftY, frame == 1 ? -up : 0);
-                return frame > 6;
-            };
-        }
+        public Func<bool> Tilt(float up) => PushAndLetGo(down => SetAxis(LeftY, down ? -up : 0));
 
         /// <summary>Sets an axis from -1 to 1; MonoGame's sticks read SDL's Y upside down, and triggers rest at -1.</summary>
         public void SetAxis(int axis, float value)
         {
             SDL_JoystickSetVirtualAxis(pad, axis, (short)Math.Clamp(value * 32768, -32768, 32767));
+        }
+
+        private static Func<bool> PushAndLetGo(Action<bool> set)
+        {
+            var frame = 0;
+            return () =>
+            {
+                frame++;
+                if (frame == 1 || frame == 4)
+                    set(frame == 1);
+                return frame > 6;
+            };
         }
 
         private static FieldInfo FieldInfo(object owner, string name)
