@@ -19,7 +19,7 @@ namespace Lanlavel.Tests
         public void TheLeftStickFliesTheCloudWhichStaysOnScreenAndTheSceneScrollsWithTheWorld() => GameDriver.Play<PlayTests>(nameof(Moving));
 
         [Fact]
-        public void FlyingIntoCloudsCollectsThemAndDarkensTheSkyUpTo065() => GameDriver.Play<PlayTests>(nameof(CollectClouds));
+        public void FlyingIntoCloudsCollectsThemAndDarkensTheSkyUpTo065AndBlackAndWhiteTurnsItGrey() => GameDriver.Play<PlayTests>(nameof(CollectClouds));
 
         [Fact]
         public void RainNeedsMoreThan15CloudsSpendsThemAndGrowsPlantsAndLeaves() => GameDriver.Play<PlayTests>(nameof(Rain));
@@ -64,6 +64,13 @@ namespace Lanlavel.Tests
             GameDriver.SetField(objects, "cloudCollectionCount", 100);
             yield return d.Frames(1);
             Assert.Equal(0.65f, PixelShaderEffectManager.DarknessAmount);
+
+            // The black-and-white effect, once active, turns the whole drawn frame grey.
+            GraphicsManager.ActivateEffect(PixelShaderEffectType.BlackAndWhite);
+            yield return d.Frames(2);
+            var frame = new Color[1280 * 720];
+            GraphicsManager.GraphicsDevice.GetBackBufferData(frame);
+            Assert.True(frame.All(p => p.R == p.G && p.G == p.B), "the black-and-white effect is applied");
         }
 
         private static IEnumerable<Func<bool>> Rain(GameDriver d)
@@ -76,9 +83,13 @@ namespace Lanlavel.Tests
                                                                                 .OrderBy(u => Math.Abs(u.GetCenterInWorld().X - player.Position.X)).First();
             var units = Field<List<Unit>>(objects, "environmentalUnits").Count;
 
+            // No cloud may be collected meanwhile, so the clouds are taken away each frame.
+            var clouds = Field<List<Unit>>(objects, "collectUnits");
+            clouds.Clear();
             GameDriver.SetField(objects, "cloudCollectionCount", 15);
             d.SetAxis(GameDriver.RightTrigger, 1);
-            yield return d.Frames(5);
+            var frames = 5;
+            yield return d.Until(() => { clouds.Clear(); return --frames < 0; });
             Assert.False(Field<bool>(objects, "isRaining"));
 
             // 45 clouds rain 150 px to each side of the cloud, which starts 131 px left of the first tree's middle.

@@ -410,11 +410,11 @@ namespace Lanlavel.Management
 
             foreach (var pixelShader in _pixelShaderEffects.Where(e => e.Value.Active).Select(e => e.Value))
             {
-                if (pixelShader.Effect.CurrentTechnique.Name == "Darkness")
+                if (pixelShader.Effect.CurrentTechnique.Name == "Darkness" || pixelShader.Effect.CurrentTechnique.Name == "BlackAndWhite")
                 {
                     GraphicsDevice.SetRenderTarget(_shaderTargets[1 - shaderI % 2]);
                     GraphicsDevice.Clear(Color.Black);
-                    pixelShader.Effect.Parameters["DarknessAmount"].SetValue(PixelShaderEffectManager.DarknessAmount);
+                    pixelShader.Effect.Parameters["DarknessAmount"]?.SetValue(PixelShaderEffectManager.DarknessAmount);
                     spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                     foreach (EffectPass effectPass in pixelShader.Effect.CurrentTechnique.Passes)
                     {

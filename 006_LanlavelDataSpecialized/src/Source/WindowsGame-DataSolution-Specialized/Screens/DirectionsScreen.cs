@@ -112,15 +112,15 @@ namespace Lanlavel.DataSpecialized.Screens
             TextFields = new()
             {
                 new(FontType.ForteMedium, screenText.GetText(LanguageKey.Directions), new(640, 40), Color.White, false),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingClouds), new(150, 295), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToRain), new(704, 295), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.RainingRemovesClouds), new(704, 320), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.MoreCloudsMoreRain), new(704, 345), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingRain), new(150, 615), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToLightning), new(704, 615), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningGivesRain), new(704, 640), Color.White),
-                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningRecharges), new(704, 665), Color.White),
-                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(100, 675), Color.White, true)
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingClouds), new(180, 235), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToRain), new(674, 235), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.RainingRemovesClouds), new(674, 260), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.MoreCloudsMoreRain), new(674, 285), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.CollectingRain), new(180, 535), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.ClickToLightning), new(674, 535), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningGivesRain), new(674, 560), Color.White),
+                new(FontType.SylfaenSmall, screenText.GetText(LanguageKey.LightningRecharges), new(674, 585), Color.White),
+                new(FontType.ForteMedium, screenText.GetText(LanguageKey.Back), new(150, 655), Color.White, true)
             };
 
             TextFields[9].IsSelected = true;

@@ -13,6 +13,7 @@ namespace Lanlavel.DataSpecialized.Screens
     {
         private List<string> volumeOptions;
         private List<string> languageOptions;
+        private readonly ScreenTextManager screenTextManager;
 
         private int currentSoundEffectSelectionIndex;
         private int currentMusicSelectionIndex;
@@ -20,6 +21,7 @@ namespace Lanlavel.DataSpecialized.Screens
         public OptionScreen(Sprite backgroundSprite, Vector2 position, ScreenTextManager screenText)
             : base(backgroundSprite, position)
         {
+            screenTextManager = screenText;
             currentMusicSelectionIndex = 0;
             currentSoundEffectSelectionIndex = 0;
 
@@ -91,7 +93,7 @@ namespace Lanlavel.DataSpecialized.Screens
                     currentMusicSelectionIndex = 0;
                 }
 
-                StringBuilder sb = new("Music Volume: ");
+                StringBuilder sb = new(screenTextManager.GetText(LanguageKey.MusicVolume) + ": ");
                 sb.Append(volumeOptions[currentMusicSelectionIndex]);
                 TextFields[2].Text = sb;
 
@@ -107,7 +109,7 @@ namespace Lanlavel.DataSpecialized.Screens
                     currentSoundEffectSelectionIndex = 0;
                 }
 
-                StringBuilder sb = new("Sound Effect Volume: ");
+                StringBuilder sb = new(screenTextManager.GetText(LanguageKey.SoundEffectVolume) + ": ");
                 sb.Append(volumeOptions[currentSoundEffectSelectionIndex]);
                 TextFields[3].Text = sb;
 
