@@ -79,13 +79,13 @@ namespace Lanlavel.DataSpecialized.Units
                     AddComponent(new PointLight(0.3f, Vector2.One, 0.07f, 3000f, Color.Red));
                 }
 
-                if (Sprite.TextureType == TextureType.Bush && GetFrame().X == (19 * (int)Frame.One))
+                if (Sprite.TextureType == TextureType.Bush && GetFrame().X == 19)
                 {
                     Stop();
                     isFinishedGrowing = true;
                 }
 
-                if (Sprite.TextureType == TextureType.Bush2 && GetFrame().X == (19 * (int)Frame.One))
+                if (Sprite.TextureType == TextureType.Bush2 && GetFrame().X == 19)
                 {
                     Stop();
                     isFinishedGrowing = true;

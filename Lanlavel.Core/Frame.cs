@@ -1,7 +1,0 @@
-namespace Lanlavel.Core
-{
-    public enum Frame
-    {
-        One = 1
-    }
-}
