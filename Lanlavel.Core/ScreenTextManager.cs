@@ -32,12 +32,10 @@ namespace Lanlavel.Core {
             switch (CurrentLanguage)
             {
                 case LanguageType.English:
-                    var keyValuePairEnglish = englishText.Where(entry => entry.Key == key).First();
-                    text = keyValuePairEnglish.Value;
+                    text = englishText.Where(entry => entry.Key == key).First().Value;
                     break;
                 case LanguageType.French:
-                    var keyValuePairFrench = frenchText.Where(entry => entry.Key == key).First();
-                    text = keyValuePairFrench.Value;
+                    text = frenchText.Where(entry => entry.Key == key).First().Value;
                     break;
                 case LanguageType.Spanish:
                     text = spanishText.Where(entry => entry.Key == key).First().Value;

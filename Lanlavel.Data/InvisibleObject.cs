@@ -16,7 +16,7 @@ namespace Lanlavel.Data
         public override List<DrawInfo> GetDrawInfo()
         {
             List<DrawInfo> drawInfos = new List<DrawInfo>();
-            foreach (DrawComponent drawComponent in Components.Where(c => c is DrawComponent).Select(c => c as DrawComponent))
+            foreach (DrawComponent drawComponent in Components.OfType<DrawComponent>())
             {
                 drawInfos.AddRange(drawComponent.GetDrawInfo());
             }

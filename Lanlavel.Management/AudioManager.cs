@@ -126,7 +126,7 @@ namespace Lanlavel.Management
             }
             foreach (var sound in soundsClone)
             {
-                soundsClone[soundsClone.IndexOf(sound)].Dispose();
+                sound.Dispose();
             }
             soundsClone.Clear();
         }

@@ -255,15 +255,15 @@ namespace Lanlavel.Management
             {
                 unit.Update(GameTimer.GameTime);
 
-                if (unit is SecondaryCloud)
+                if (unit is SecondaryCloud cloud)
                 {
-                    (unit as SecondaryCloud).CirclePosition += ScreenManager.LastMovementAmount;
+                    cloud.CirclePosition += ScreenManager.LastMovementAmount;
                 } 
 
-                if (unit is RainDrop)
+                if (unit is RainDrop drop)
                 {
                     unit.Position += unit.Velocity;
-                    (unit as RainDrop).MoveAll(ScreenManager.LastMovementAmount);
+                    drop.MoveAll(ScreenManager.LastMovementAmount);
 
                     if (unit.Position.Y > GraphicsManager.ScreenDimensions.Y + 100f)
                     {
@@ -456,17 +456,13 @@ namespace Lanlavel.Management
 
             if (isRaining)
             {
-                var grassLand = environmentalUnits.FirstOrDefault(u => u.Sprite.TextureType == TextureType.Tree && u.GetCenterInWorld().X >
+                var tree = environmentalUnits.FirstOrDefault(u => u.Sprite.TextureType == TextureType.Tree && u.GetCenterInWorld().X >
                                         playerCloud.Position.X - 10 * (cloudCollectionCount/ 3)
                                         && u.GetCenterInWorld().X < playerCloud.Position.X + 10 * (cloudCollectionCount / 3));
 
-                if (grassLand != null)
+                if (tree is Environmental environmentalTree)
                 {
-                    var newGrassLand = grassLand as Environmental;
-                    if (newGrassLand != null)
-                    {
-                        newGrassLand.FadeLayerIn();
-                    }
+                    environmentalTree.FadeLayerIn();
                 }
 
                 environmentalGrowthTimer += GameTimer.GameTime.ElapsedGameTime.Milliseconds;

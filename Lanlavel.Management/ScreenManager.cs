@@ -173,15 +173,11 @@ namespace Lanlavel.Management
                 SelectScreenOption();
             }
 
-            if (Screens[currentScreen] is GameScreen)
+            if (Screens[currentScreen] is GameScreen gameScreen)
             {
-                var gameScreen = Screens[currentScreen] as GameScreen;
-                if (gameScreen != null)
-                {
-                    LastMovementAmount = gameScreen.UpdateSceneByScreenScroll(ScreenScrollerPosition, GraphicsManager.ScreenDimensions, GameTimer.GameTime);
-                    SpawnOffset = gameScreen.GetScrollOffset();
-                    gameScreen.UpdateBackgroundLight(PixelShaderEffectManager.DarknessAmount);
-                }
+                LastMovementAmount = gameScreen.UpdateSceneByScreenScroll(ScreenScrollerPosition, GraphicsManager.ScreenDimensions, GameTimer.GameTime);
+                SpawnOffset = gameScreen.GetScrollOffset();
+                gameScreen.UpdateBackgroundLight(PixelShaderEffectManager.DarknessAmount);
             }
 
             Screens[currentScreen].Update(GameTimer.GameTime);
@@ -195,13 +191,9 @@ namespace Lanlavel.Management
             {
                 GraphicsManager.AddRangeToOverlayPile(fade.GetDrawInfo());
             }
-            if (Screens[currentScreen] is DirectionsScreen)
+            if (Screens[currentScreen] is DirectionsScreen directionsScreen)
             {
-                var directionsScreen = Screens[currentScreen] as DirectionsScreen;
-                if (directionsScreen != null)
-                {
-                    GraphicsManager.AddRangeToVideoPile(directionsScreen.GetVideoInfo());
-                }
+                GraphicsManager.AddRangeToVideoPile(directionsScreen.GetVideoInfo());
             }
         }
 
@@ -252,13 +244,9 @@ namespace Lanlavel.Management
         {
             foreach (var screen in Screens.Where(screen => screen.GetType() == screenSwap))
             {
-                if (Screens[currentScreen] is DirectionsScreen)
+                if (Screens[currentScreen] is DirectionsScreen directionsScreen)
                 {
-                    var directionsScreen = Screens[currentScreen] as DirectionsScreen;
-                    if (directionsScreen != null)
-                    {
-                        directionsScreen.StopVideos();
-                    }
+                    directionsScreen.StopVideos();
                 }
 
                 backScreen = Screens[currentScreen].GetType();

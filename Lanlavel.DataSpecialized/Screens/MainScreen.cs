@@ -34,7 +34,7 @@ namespace Lanlavel.DataSpecialized.Screens
         public override List<DrawInfo> GetDrawInfo()
         {
             var result = new List<DrawInfo> {new DrawInfo(Sprite, Position)};
-            foreach (DrawComponent component in Components.Where(c => c is DrawComponent).Select(c => c as DrawComponent))
+            foreach (DrawComponent component in Components.OfType<DrawComponent>())
             {
                 result.AddRange(component.GetDrawInfo());
             }

@@ -60,7 +60,7 @@ namespace Lanlavel.DataSpecialized.Screens
                 new(Sprite, Position)
             };
 
-            foreach (var drawComponent in Components.Where(c => c is DrawComponent).Select(c => c as DrawComponent))
+            foreach (var drawComponent in Components.OfType<DrawComponent>())
             {
                 drawnsObjects.AddRange(drawComponent.GetDrawInfo());
             }

@@ -35,7 +35,7 @@ namespace Lanlavel.DataSpecialized.Screens
         {
             var result = new List<DrawInfo>();
             result.Add(new DrawInfo(Sprite, Position));
-            foreach (DrawComponent component in Components.Where(c => c is DrawComponent).Select(c => c as DrawComponent))
+            foreach (DrawComponent component in Components.OfType<DrawComponent>())
             {
                 result.AddRange(component.GetDrawInfo());
             }

@@ -100,9 +100,9 @@ namespace Lanlavel.DataSpecialized.Units
             }
             foreach (Component component in Components)
             {
-                if (component is DrawComponent)
+                if (component is DrawComponent drawComponent)
                 {
-                    result.AddRange(((DrawComponent)component).GetDrawInfo());
+                    result.AddRange(drawComponent.GetDrawInfo());
                 }
             }
             result.Add(new DrawInfo(Sprite, Position));
