@@ -252,25 +252,25 @@ namespace Lanlavel.Management
 
         public static void ActivateEffect(PixelShaderEffectType pixelShaderEffectType)
         {
-            foreach (var image in _pixelShaderEffects.Where(p => p.Key == pixelShaderEffectType))
+            foreach (var effect in _pixelShaderEffects.Where(p => p.Key == pixelShaderEffectType))
             {
-                image.Value.Active = true;
+                effect.Value.Active = true;
             }
         }
 
         public static void DeactivateEffect(PixelShaderEffectType pixelShaderEffectType)
         {
-            foreach (var image in _pixelShaderEffects.Where(p => p.Key == pixelShaderEffectType))
+            foreach (var effect in _pixelShaderEffects.Where(p => p.Key == pixelShaderEffectType))
             {
-                image.Value.Active = false;
+                effect.Value.Active = false;
             }
         }
 
         public static void DeactivateAllEffects()
         {
-            foreach (var image in _pixelShaderEffects)
+            foreach (var effect in _pixelShaderEffects)
             {
-                image.Value.Active = false;
+                effect.Value.Active = false;
             }
         }
 

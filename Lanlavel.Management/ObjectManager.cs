@@ -34,11 +34,11 @@ namespace Lanlavel.Management
         private readonly float lightningCoolDownTime, growthCoolDownTime;
         private float fireflyTimer;
 
-        private Vector2 mousePosition;
+        private Vector2 targetPosition;
 
         public ObjectManager()
         {
-            mousePosition = new Vector2(640f, 360f);
+            targetPosition = new Vector2(640f, 360f);
 
             collectUnits = new List<Unit>();
             environmentalUnits = new List<Unit>();
@@ -103,19 +103,19 @@ namespace Lanlavel.Management
                 fly.AddComponent(new PointLight(0.005f, new Vector2(0.25f), 0.05f, 1500f, Color.SpringGreen, false, false));
             }
 
-            var animal = new Animal(new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)), 
+            var fox = new Animal(new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)), 
                                     new Vector2(-(float)RandomGenerator.Random.NextDouble() * GraphicsManager.ScreenDimensions.X * 5.1f - 100, RandomGenerator.Random.Next(570, 630)),
                                     new Vector2(RandomGenerator.Random.Next(4, 7), 0f), 16.67f);
 
-            var rand = (float) RandomGenerator.Random.NextDouble() * 0.4f + 1f;
-            animal.Sprite.Scale = new Vector2(rand, rand);
+            var foxScale = (float) RandomGenerator.Random.NextDouble() * 0.4f + 1f;
+            fox.Sprite.Scale = new Vector2(foxScale, foxScale);
 
-            var animal2 = new Animal(new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear)), 
+            var bear = new Animal(new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear)), 
                                     new Vector2(-300f, RandomGenerator.Random.Next(505, 520)),
                                     new Vector2(1.25f, 0f), 25f) {Sprite = {Scale = new Vector2(1.4f)}};
 
-            environmentalUnits.Add(animal);
-            environmentalUnits.Add(animal2);
+            environmentalUnits.Add(fox);
+            environmentalUnits.Add(bear);
 
             environmentalUnits.Add(new Environmental(new Sprite(TextureType.Tree, GraphicsManager.GetTextureSpecs(TextureType.Tree)),
                                                      new Vector2(500, 250), Vector2.Zero, 0f, new Sprite(TextureType.Leaves, GraphicsManager.GetTextureSpecs(TextureType.Leaves)))
@@ -148,13 +148,13 @@ namespace Lanlavel.Management
 
         private void UpdatePlayer()
         {
-            mousePosition += new Vector2(GamePad.GetState(ControllerRegister.GetPlayerIndex()).ThumbSticks.Left.X, 
+            targetPosition += new Vector2(GamePad.GetState(ControllerRegister.GetPlayerIndex()).ThumbSticks.Left.X, 
                                         -GamePad.GetState(ControllerRegister.GetPlayerIndex()).ThumbSticks.Left.Y) * 30f *
                                         GameTimer.GameTime.ElapsedGameTime.Milliseconds / 16.67f;
-            mousePosition = new Vector2(MathHelper.Clamp(mousePosition.X, 0f, GraphicsManager.ScreenDimensions.X),
-                                        MathHelper.Clamp(mousePosition.Y, 0f, GraphicsManager.ScreenDimensions.Y));
+            targetPosition = new Vector2(MathHelper.Clamp(targetPosition.X, 0f, GraphicsManager.ScreenDimensions.X),
+                                        MathHelper.Clamp(targetPosition.Y, 0f, GraphicsManager.ScreenDimensions.Y));
 
-            playerCloud.Position = Vector2.SmoothStep(playerCloud.Position, new Vector2(mousePosition.X, mousePosition.Y), 0.12f);
+            playerCloud.Position = Vector2.SmoothStep(playerCloud.Position, targetPosition, 0.12f);
             playerCloud.Position = new Vector2(MathHelper.Clamp(playerCloud.Position.X, 0f, GraphicsManager.ScreenDimensions.X),
                                                 MathHelper.Clamp(playerCloud.Position.Y, 0f, GraphicsManager.ScreenDimensions.Y));
             /* Scrolls screen */
@@ -162,11 +162,11 @@ namespace Lanlavel.Management
 
             playerCloud.Update(GameTimer.GameTime);
 
-            if (mousePosition.X - playerCloud.Position.X > playerCloud.Sprite.SpriteWidth * 2)
+            if (targetPosition.X - playerCloud.Position.X > playerCloud.Sprite.SpriteWidth * 2)
             {
                 playerCloud.Sprite.Scale = Vector2.Lerp(playerCloud.Sprite.Scale, new Vector2(1.2f, 0.8f), 0.1f);
             }
-            else if (mousePosition.X - playerCloud.Position.X < -playerCloud.Sprite.SpriteWidth * 2)
+            else if (targetPosition.X - playerCloud.Position.X < -playerCloud.Sprite.SpriteWidth * 2)
             {
                 playerCloud.Sprite.Scale = Vector2.Lerp(playerCloud.Sprite.Scale, new Vector2(1.2f, 0.8f), 0.1f);
             }
@@ -468,9 +468,9 @@ namespace Lanlavel.Management
                 environmentalGrowthTimer += GameTimer.GameTime.ElapsedGameTime.Milliseconds;
                 if (environmentalGrowthTimer > growthCoolDownTime)
                 {
-                    var numInScreen = environmentalUnits.Count(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree));
+                    var numPlants = environmentalUnits.Count(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree));
 
-                    if (numInScreen > 110)
+                    if (numPlants > 110)
                     {
                         var unitsToRemove = environmentalUnits.Where(u => u is Environmental && !(u.Sprite.TextureType == TextureType.Tree)).ToList();
                         if (unitsToRemove.Count() > 0)
@@ -480,7 +480,7 @@ namespace Lanlavel.Management
                         }
                     }
 
-                    var rand = 0.2f;
+                    var scale = 0.2f;
                     TextureType type;
 
                     switch (RandomGenerator.Random.Next(8))
@@ -495,16 +495,16 @@ namespace Lanlavel.Management
                             break;
                         case 4:
                             type = TextureType.Flower;
-                            rand = 1f;
+                            scale = 1f;
                             break;
                         case 5:
                             type = TextureType.Flower2;
-                            rand = 1f;
+                            scale = 1f;
                             break;
                         case 6:
                         case 7:
                             type = TextureType.Rose;
-                            rand = 0.3f;
+                            scale = 0.3f;
                             break;
                         default:
                             type = TextureType.Bush2;
@@ -522,32 +522,32 @@ namespace Lanlavel.Management
 
                     environmentalUnits.Add(new Environmental(new Sprite(type, GraphicsManager.GetTextureSpecs(type)),
                                                                         position,
-                                                                        Vector2.Zero, 41.66f, null) {Sprite = {Scale = new Vector2(rand)}});
+                                                                        Vector2.Zero, 41.66f, null) {Sprite = {Scale = new Vector2(scale)}});
 
                     environmentalGrowthTimer = 0f;
 
                     if (environmentalUnits.Count(u => u is Environmental) % 15 == 0)
                     {
-                        var numAnimals1 = environmentalUnits.Count(u => u is Animal);
+                        var numAnimals = environmentalUnits.Count(u => u is Animal);
                         
-                        if (numAnimals1 < 5)
+                        if (numAnimals < 5)
                         {
-                            var animal = new Animal(new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)),
+                            var fox = new Animal(new Sprite(TextureType.Fox, GraphicsManager.GetTextureSpecs(TextureType.Fox)),
                                         new Vector2(ScreenManager.SpawnOffset.X - 200, RandomGenerator.Random.Next(570, 630)),
                                         new Vector2(RandomGenerator.Random.Next(4, 7), 0f), 16.67f);
 
-                            var rand2 = (float)RandomGenerator.Random.NextDouble() * 0.4f + 1f;
-                            animal.Sprite.Scale = new Vector2(rand2, rand2);
+                            var foxScale = (float)RandomGenerator.Random.NextDouble() * 0.4f + 1f;
+                            fox.Sprite.Scale = new Vector2(foxScale, foxScale);
 
-                            environmentalUnits.Add(animal);
+                            environmentalUnits.Add(fox);
                         }
-                        else if (numAnimals1 == 5)
+                        else if (numAnimals == 5)
                         {
-                            var animal2 = new Animal(new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear)),
+                            var bear = new Animal(new Sprite(TextureType.Bear, GraphicsManager.GetTextureSpecs(TextureType.Bear)),
                                                     new Vector2(ScreenManager.SpawnOffset.X - 300, RandomGenerator.Random.Next(505, 520)),
                                                     new Vector2(1.25f, 0f), 25f) { Sprite = { Scale = new Vector2(1.4f) } };
 
-                            environmentalUnits.Add(animal2);
+                            environmentalUnits.Add(bear);
                         }
                     }
                 }

@@ -16,28 +16,28 @@ namespace Lanlavel.Management
                 case ParticleSystemType.CloudBurst:
                     returnParticleSystem = new ParticleSystem(
                         new ParticleEmitter(
-                            false, //stretch till end
-                            true, //looped
-                            new Vector2(.5f), //Min size
-                            new Vector2(.5f), //Max size
-                            1, //min Lifespan
-                            1.5f, //max lifespan
-                            1, //min spawn
-                            1, //max spawn
-                            Vector2.Zero, //Min velocity
-                            Vector2.Zero, //Max velocity
-                            Vector2.Zero, //Min rotation
-                            new Vector2(1f),
+                            false, //emit
+                            true, //one shot
+                            new Vector2(.5f), //min size
+                            new Vector2(.5f), //max size
+                            1, //min life
+                            1.5f, //max life
+                            1, //min emission
+                            1, //max emission
+                            Vector2.Zero, //velocity
+                            Vector2.Zero, //tangent velocity
+                            Vector2.Zero, //acceleration
+                            new Vector2(1f), //spawn area
                             new List<Sprite>
                             {
                                 new Sprite(TextureType.PuffyCloud, GraphicsManager.GetTextureSpecs(TextureType.PuffyCloud))
-                            }), //texture
+                            }), //sprites
                         new ParticleAnimator(new List<Color>
                                                           {
                                                               new Color(255, 255, 255, 255),
                                                               new Color(0, 0, 0, 0)
                                                           },
-                            new List<float> // point de passage color
+                            new List<float> //scales
                                                           {
                                                               1,
                                                               5,

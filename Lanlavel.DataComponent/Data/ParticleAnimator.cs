@@ -65,14 +65,14 @@ namespace Lanlavel.DataComponent.Data
             {
                 foreach (var particle in particles.Where(p => p.CurrentLife < p.LifeSpan))
                 {
-                    var scaleLocation = particle.CurrentLife / particle.LifeSpan * (colorEffects.Count - 1);
-                    var firstColor = colorEffects[(int)Math.Floor(scaleLocation)];
-                    var secondColor = colorEffects[(int)Math.Floor(scaleLocation) + 1];
-                    var scalePercentage = scaleLocation - (int)scaleLocation;
-                    var newR = (int)(firstColor.R + (secondColor.R - firstColor.R) * scalePercentage);
-                    var newG = (int)(firstColor.G + (secondColor.G - firstColor.G) * scalePercentage);
-                    var newB = (int)(firstColor.B + (secondColor.B - firstColor.B) * scalePercentage);
-                    var newA = (int)(firstColor.A + (secondColor.A - firstColor.A) * scalePercentage);
+                    var colorLocation = particle.CurrentLife / particle.LifeSpan * (colorEffects.Count - 1);
+                    var firstColor = colorEffects[(int)Math.Floor(colorLocation)];
+                    var secondColor = colorEffects[(int)Math.Floor(colorLocation) + 1];
+                    var colorPercentage = colorLocation - (int)colorLocation;
+                    var newR = (int)(firstColor.R + (secondColor.R - firstColor.R) * colorPercentage);
+                    var newG = (int)(firstColor.G + (secondColor.G - firstColor.G) * colorPercentage);
+                    var newB = (int)(firstColor.B + (secondColor.B - firstColor.B) * colorPercentage);
+                    var newA = (int)(firstColor.A + (secondColor.A - firstColor.A) * colorPercentage);
                     particle.Sprite.Color = new Color(newR,newG,newB,newA);
                 }
             }

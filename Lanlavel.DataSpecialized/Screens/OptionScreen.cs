@@ -55,17 +55,17 @@ namespace Lanlavel.DataSpecialized.Screens
 
         public override List<DrawInfo> GetDrawInfo()
         {
-            var drawnsObjects = new List<DrawInfo>()
+            var drawInfos = new List<DrawInfo>()
             {
                 new(Sprite, Position)
             };
 
             foreach (var drawComponent in Components.OfType<DrawComponent>())
             {
-                drawnsObjects.AddRange(drawComponent.GetDrawInfo());
+                drawInfos.AddRange(drawComponent.GetDrawInfo());
             }
 
-            return drawnsObjects;
+            return drawInfos;
         }
 
         public override void Update(GameTime gameTime)

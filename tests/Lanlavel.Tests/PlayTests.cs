@@ -149,7 +149,7 @@ namespace Lanlavel.Tests
         /// </summary>
         private static bool FlyTo(GameDriver d, Vector2 target)
         {
-            var way = (target - Field<Vector2>(d.Objects, "mousePosition")) / 100f;
+            var way = (target - Field<Vector2>(d.Objects, "targetPosition")) / 100f;
             if (way.Length() > 1)
                 way.Normalize();
             d.SetAxis(GameDriver.LeftX, way.X);
